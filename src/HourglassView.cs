@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Hourglass items use the base view's link and destroy behaviour without change.
+/// </summary>
+public class HourglassView : AbstractView {
+
+    public HourglassView()
+    {
+
+    }
+
+    public override void Link(Entitas.IEntity entity, Entitas.IContext context)
+    {
+        base.Link(entity, context);
+    }
+
+    public override void Destroyed()
+    {
+        base.Destroyed();
+    }
+
+    public override void OnDestroyed(GameEntity entity, DestroyType type)
+    {
+        base.OnDestroyed(entity, type);
+    }
+
+    public override void OnTeardown(GameEntity entity)
+    {
+        base.OnTeardown(entity);
+    }
+}
