@@ -1,0 +1,14 @@
+// Stand-in for Entitas.CodeGeneration.Attributes: the attributes that mark components for the
+// code generator. They carry their arguments and do nothing else.
+namespace Entitas.CodeGeneration.Attributes
+{
+    public class ContextAttribute : System.Attribute
+    {
+        public readonly string contextName;
+
+        public ContextAttribute(string contextName)
+        {
+            this.contextName = contextName;
+        }
+    }
+}
