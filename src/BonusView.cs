@@ -4,7 +4,7 @@ using UnityEngine;
 using Entitas;
 using FlyMyCppForUnity;
 using BralaVik;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using Game.GameFramework.Extensions.Resource;
 using BralaVik.Utility;
 using GameFramework.Event;

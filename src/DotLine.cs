@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using UnityEngine;
 using Vectrosity;
 using DG.Tweening;

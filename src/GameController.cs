@@ -6,7 +6,7 @@ using Entitas.Unity;
 using Entitas.VisualDebugging.Unity;
 using GameFramework.Event;
 using BralaVik;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using iSlash;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using Entitas;
 using BralaVik;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using BralaVik.GameBattleXmlData;
 using BralaVik.Utility;
 

@@ -1,5 +1,5 @@
 using BralaVik;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using BralaVik.GameBattleXmlData;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using FlyMyCppForUnity;
-using BralaVik.Logic;
+using static BralaVik.Logic;
 using UnityEngine;
 
 namespace iSlash
