@@ -273,7 +273,7 @@ public class CheckIntersectionSystem : IInitializeSystem, IExecuteSystem
                 // During a tutorial only the scripted cut counts; any other cut is dropped.
                 if (IsCorrectSlice(point1T, point2T))
                 {
-                    _contexts.game.ReplaceTutorialNotify(TutorialOperation.SLASH);
+                    _contexts.game.ReplaceTutorialNotify(TutorialOperation.SLASH, null);
                 }
                 else
                 {

@@ -41,9 +41,9 @@ IGameTeardownListener {
         // into the entity's component.
         ShapePoint[] origins = (ShapePoint[])gameEntity.mainShape.OriginVetices.Clone();
         InitShape(origins, gameEntity.settings);
-        entity.AddGameDestroyedListener(this);
-        entity.AddGameTeardownListener(this);
-        entity.AddCutInfoListener(this);
+        gameEntity.AddGameDestroyedListener(this);
+        gameEntity.AddGameTeardownListener(this);
+        gameEntity.AddCutInfoListener(this);
         // At link time nothing has been cut, so the current area and the total area are the same
         // value.
         float totalArea = SlashMath.PolyArea(origins);

@@ -68,7 +68,7 @@ public class LevelUIForm : UGuiFormLogic
 
         // Battle UI opens only after preload finishes; OnClosePreviewUI then closes this form and
         // the title bar.
-        GameUIManager.Instance.OpenLoadingUIForm("U_LoadUI", new LoadingParam(LoadingType.LevelPreload, l, OpenBattleUI), OnClosePreviewUI);
+        GameUIManager.Instance.OpenLoadingUIForm("U_LoadUI", new LoadingParam(LoadingType.LevelPreload, l, OpenBattleUI), new OpenUISuccessCallback(OnClosePreviewUI));
     }
 
     private void OpenBattleUI(object userData)
@@ -78,7 +78,7 @@ public class LevelUIForm : UGuiFormLogic
 
     public void OnCloseButtonClick()
     {
-        GameUIManager.Instance.OpenUIForm("U_StartUI", "ui", null, OnClosePreviewUI);
+        GameUIManager.Instance.OpenUIForm("U_StartUI", "ui", null, new OpenUISuccessCallback(OnClosePreviewUI));
     }
 
     /// <summary>

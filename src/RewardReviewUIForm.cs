@@ -42,7 +42,7 @@ public class RewardReviewUIForm : Game.GameFramework.Extensions.UI.UGuiFormLogic
             var itemData = GameEntry.DataTable.GetDataTable<DRItems>().GetDataRow(id);
             iconName = itemData.IconInBottom;
             GameEntry.Resource.LoadAsset(
-                Utility.Asset.GetAtlasAsset("Main"),
+                BralaVik.Utility.Asset.GetAtlasAsset("Main"),
                 new GameFramework.Resource.LoadAssetCallbacks(LoadAssetSuccess));
 		}
 

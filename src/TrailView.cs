@@ -54,7 +54,7 @@ public class TrailView : MonoBehaviour, IView, IRenderPositionListener,
         }
         // Switching swaps both cached components to the active trail, so OnPosition always emits
         // on the visible one.
-        if (mEvent.viewInfo == GameToViewInfo.PowerBlade)
+        if (mEvent.viewInfo == GameToViewInfo.PowerOn)
         {
             _isNormal = false;
             NormalTrail.SetActive(false);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FlyMyCppForUnity;
 
 /// <summary>
 /// Tutorial hint that animates a hand sliding from one point to another along a dotted line,

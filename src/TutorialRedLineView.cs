@@ -1,4 +1,5 @@
 using UnityEngine;
+using FlyMyCppForUnity;
 
 /// <summary>
 /// Tutorial hint marking a line the player must not slice, with a red marker at its midpoint.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine.UI;
 using Game.GameFramework.Extensions.UI;
+using UnityGameFramework.Runtime;
 
 namespace BralaVik
 {

@@ -52,7 +52,7 @@ namespace BralaVik
         /// </summary>
         public void OpenResourceBar(string uiAssetName,ResourceBarParam userData,OpenUISuccessCallback openUISuccess=null)
         {
-            UIForm ui = GameEntry.UI.GetUIForm(uiAssetName);
+            UIForm ui = GameEntry.UI.GetUIForm(Utility.Asset.GetUIFormAsset(uiAssetName));
             if (ui == null)
             {
                 OpenUIForm(uiAssetName, "resourceBar", userData, openUISuccess);

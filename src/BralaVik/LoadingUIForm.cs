@@ -74,7 +74,7 @@ namespace BralaVik
             mloadingParam = (LoadingParam)userData;
             // Mesh and shape helpers are set up before any level load starts.
             MeshCreatorHelper.Init();
-            ShapeUtils.Init();
+            iSlash.ShapeUtils.Init();
             DoPlay("loading");
         }
 

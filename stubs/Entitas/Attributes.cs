@@ -11,4 +11,32 @@ namespace Entitas.CodeGeneration.Attributes
             this.contextName = contextName;
         }
     }
+
+    public class UniqueAttribute : System.Attribute
+    {
+    }
+
+    public enum EventTarget
+    {
+        Any,
+        Self
+    }
+
+    public class EventAttribute : System.Attribute
+    {
+        public readonly EventTarget eventTarget;
+
+        public EventAttribute(EventTarget eventTarget)
+        {
+            this.eventTarget = eventTarget;
+        }
+    }
+
+    public class PrimaryEntityIndexAttribute : System.Attribute
+    {
+    }
+
+    public class EntityIndexAttribute : System.Attribute
+    {
+    }
 }

@@ -1,0 +1,5 @@
+public interface IRandomService
+{
+    float GetFloat(float min, float max);
+    int GetInt(int min, int max);
+}

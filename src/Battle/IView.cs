@@ -1,0 +1,6 @@
+using Entitas;
+
+public interface IView
+{
+    void Link(IEntity entity, IContext context);
+}

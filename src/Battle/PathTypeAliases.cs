@@ -1,0 +1,2 @@
+global using RotateType = PathType;
+global using MovePathType = PathType;

@@ -1,0 +1,7 @@
+namespace iSlash
+{
+    public enum ShapePointType
+    {
+        Normal
+    }
+}
