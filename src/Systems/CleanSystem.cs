@@ -1,11 +1,11 @@
 using Entitas;
 
 /// <summary>
-/// The input Clean entity ends the battle: every entity gets Teardown so that the event systems tell
-/// the views to remove themselves. The entities stay until the next battle starts, so that view
-/// updates later in the last frame still find them, and are destroyed before its level is built.
+/// The input Clean entity ends the battle: every entity gets Teardown so that the event systems, which
+/// run next, tell the views to remove themselves. The entities stay, so that view updates later in
+/// that frame still find them, until the next level build clears them.
 /// </summary>
-public class CleanSystem : IInitializeSystem, IExecuteSystem
+public class CleanSystem : IExecuteSystem
 {
     private Contexts _contexts;
     private IGroup<InputEntity> _cleans;
@@ -14,26 +14,6 @@ public class CleanSystem : IInitializeSystem, IExecuteSystem
     {
         _contexts = contexts;
         _cleans = contexts.input.GetGroup(InputMatcher.Clean);
-    }
-
-    public void Initialize()
-    {
-        foreach (var e in _contexts.game.GetEntities())
-        {
-            e.Destroy();
-        }
-        foreach (var e in _contexts.render.GetEntities())
-        {
-            e.Destroy();
-        }
-        foreach (var e in _contexts.gameInfo.GetEntities())
-        {
-            e.Destroy();
-        }
-        foreach (var e in _contexts.input.GetEntities())
-        {
-            e.Destroy();
-        }
     }
 
     public void Execute()

@@ -1,16 +1,14 @@
 using Entitas;
 
 /// <summary>
-/// All battle systems in run order: clearing the last battle and building the level, destroying the
-/// entities destroyed last frame, teardown, input and cutting, items, darts, obstacles, view loading
-/// and last the generated event systems; the destroy pass notes Destroyed entities in the cleanup.
+/// All battle systems in run order: the level build, destroying the entities marked last frame, input
+/// and cutting, items, darts, obstacles, view loading, teardown and last the generated event systems.
 /// </summary>
 public class GameSystems : Feature
 {
     public GameSystems(Contexts contexts, GameController controller)
     {
         Services s = Services.Singleton;
-        Add(new CleanSystem(contexts));
         Add(new LevelBuildSystem(contexts, controller, s.LevelDataService));
         Add(new DestroyedSystem(contexts));
         Add(new DestroyFrameSystem(contexts));
@@ -28,6 +26,7 @@ public class GameSystems : Feature
         Add(new TutorialNextSystem(contexts.game));
         Add(new CollectDestroySystem(contexts.game));
         Add(new LoadAssetSystem(contexts, s.ResourceService));
+        Add(new CleanSystem(contexts));
         Add(new GameEventSystems(contexts));
     }
 }

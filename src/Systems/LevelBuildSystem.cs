@@ -28,6 +28,24 @@ public class LevelBuildSystem : IInitializeSystem
 
     public void Initialize()
     {
+        // Entities left by a battle that was torn down go first; unique ones could not be set again.
+        foreach (var e in _contexts.game.GetEntities())
+        {
+            e.Destroy();
+        }
+        foreach (var e in _contexts.render.GetEntities())
+        {
+            e.Destroy();
+        }
+        foreach (var e in _contexts.gameInfo.GetEntities())
+        {
+            e.Destroy();
+        }
+        foreach (var e in _contexts.input.GetEntities())
+        {
+            e.Destroy();
+        }
+
         GameContext game = _contexts.game;
         game.ReplaceMainContrller(_controller);
         game.ReplaceSlashInfo(SlashStatus.Normal, 0);

@@ -23,6 +23,9 @@ public class Launcher
         EngineLoop.Reset();
         Application.persistentDataPath = System.IO.Path.GetFullPath(saveFolder);
         System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        // The atlas files hold the game's sprite packs, and the UI groups use the game's helper, as set in
+        // the launcher scene.
+        ResourceComponent.PlaceholderTypes[".png"] = typeof(Game.GameFramework.Extensions.Resource.SpriteSheetPack);
         Root = new GameObject("GameFramework");
         Add<BaseComponent>("Base");
         Add<EventComponent>("Event");
@@ -30,7 +33,9 @@ public class Launcher
         Add<DataTableComponent>("DataTable");
         Add<SoundComponent>("Sound");
         Add<LocalizationComponent>("Localization");
-        Add<UIComponent>("UI").UIGroupNames = UIGroups;
+        var ui = Add<UIComponent>("UI");
+        ui.UIGroupNames = UIGroups;
+        ui.UIGroupHelperTypeName = "Game.GameFramework.Extensions.UI.UGuiGroupHelper";
         Add<BralaVik.LocalizeComponent>("Localize");
         Add<BralaVik.SdkComponent>("Sdk");
         var procedure = Add<ProcedureComponent>("Procedure");

@@ -24,9 +24,10 @@ namespace BralaVik.Utility
         {
             get
             {
-                // The file is read again when persistentDataPath points somewhere else.
+                // The file is read again when persistentDataPath points somewhere else or the file
+                // has been deleted.
                 string path = Path.Combine(UnityEngine.Application.persistentDataPath, "SaveData.json");
-                if (m_Data == null || m_FilePath != path)
+                if (m_Data == null || m_FilePath != path || (m_Data.Count > 0 && !File.Exists(path)))
                 {
                     m_FilePath = path;
                     m_Data = File.Exists(path)
