@@ -45,6 +45,7 @@ public class ShapeHurtSystem : IInitializeSystem, IExecuteSystem
                     entity.shapeHurt.Status = ObstacleStatus.Hurt;
                     return;
                 }
+                continue;
             }
             // This is a reference to the component, so changes to StartTime and Status apply
             // without a Replace call.

@@ -15,8 +15,8 @@ public class GameSystems : Feature
         Add(new CheckSlashInfoSystem(contexts));
         Add(new CheckIntersectionSystem(contexts, s.InputService, s.SoundService, s.LogService));
         Add(new ItemHandleSystem(contexts, s.LevelDataService, s.RandomService, s.TimeService, s.LogService, s.SoundService, s.GameService));
-        Add(new DardToBambooSystem(contexts));
         Add(new DartDoomSystem(contexts, s.TimeService, s.LevelDataService));
+        Add(new DardToBambooSystem(contexts));
         Add(new DartFissionSystem(contexts, s.TimeService, s.LevelDataService));
         Add(new DartDragonChildMoveSystem(contexts.game, s.TimeService));
         Add(new DartMoveSystem(contexts.game, s.TimeService));

@@ -64,15 +64,32 @@ public class Launcher
         }
     }
 
-    /// <summary>Presses the button on the newest active object of that name; false when none is shown.</summary>
-    public bool Click(string name)
+    /// <summary>
+    /// Presses the shown button of that name: the Nth in screen order (1 is the first), or with no
+    /// N the newest. False when there is none.
+    /// </summary>
+    public bool Click(string name, int n = 0)
     {
-        var button = Shown<Button>().LastOrDefault(b => b.gameObject.name == name && b.interactable);
+        var buttons = Shown<Button>().Where(b => b.gameObject.name == name && b.interactable).ToArray();
+        var button = n > 0 ? buttons.ElementAtOrDefault(n - 1) : buttons.LastOrDefault();
         if (button == null)
         {
             return false;
         }
         button.onClick.Invoke();
+        Frame();
+        return true;
+    }
+
+    /// <summary>Picks option N (from 0) of the shown drop-down of that name.</summary>
+    public bool Choose(string name, int option)
+    {
+        var dropdown = Shown<Dropdown>().LastOrDefault(d => d.gameObject.name == name);
+        if (dropdown == null)
+        {
+            return false;
+        }
+        dropdown.value = option;
         Frame();
         return true;
     }
@@ -152,9 +169,15 @@ public class Launcher
                 Wait(num(1));
                 break;
             case "click":
-                if (!Click(words[1]))
+                if (!Click(words[1], words.Length > 2 ? (int)num(2) : 0))
                 {
                     note = "no button " + words[1] + " on screen\n";
+                }
+                break;
+            case "choose":
+                if (!Choose(words[1], (int)num(2)))
+                {
+                    note = "no drop-down " + words[1] + " on screen\n";
                 }
                 break;
             case "touch":

@@ -9,7 +9,7 @@ public static class Program
         var player = new Launcher(args.Length > 0 ? args[0] : "saves");
         player.Wait(1f);
         Console.WriteLine(player.Show());
-        Console.WriteLine("commands: wait S | click NAME | touch down|move|up X Y | swipe X1 Y1 X2 Y2 | tap X Y | show | quit");
+        Console.WriteLine("commands: wait S | click NAME [N] | choose NAME OPTION | touch down|move|up X Y | swipe X1 Y1 X2 Y2 | tap X Y | show | quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {

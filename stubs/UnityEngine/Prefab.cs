@@ -240,13 +240,15 @@ namespace UnityEngine
 
         static string Bare(string n)
         {
+            if (n.StartsWith("<")) n = n.Substring(1, n.IndexOf('>') - 1);
             n = n.StartsWith("m_") ? n.Substring(2) : n.TrimStart('_');
             return n.ToLowerInvariant();
         }
 
         static void Fill(GameObject root, Component comp, int depth)
         {
-            if (comp.GetType().Namespace?.StartsWith("UnityEngine") == true) return;
+            // Engine components take only what a named descendant gives them.
+            bool engine = comp.GetType().Namespace?.StartsWith("UnityEngine") == true;
             foreach (var f in Instancer.SerializedFields(comp.GetType()))
             {
                 var ft = f.FieldType;
@@ -254,8 +256,9 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
                     if (cur != null) continue;
-                    f.SetValue(comp, Find(root, f.Name, ft) ?? (depth < 2 && !ft.IsInstanceOfType(comp) ? Fresh(comp, f.Name, ft, depth) : null));
+                    f.SetValue(comp, Find(comp.go, f.Name, ft) ?? (engine ? null : Find(root, f.Name, ft)) ?? (!engine && depth < 2 && !ft.IsInstanceOfType(comp) ? Fresh(comp, f.Name, ft, depth) : null));
                 }
+                else if (engine) continue;
                 else if (ElementType(ft) is Type et && typeof(Object).IsAssignableFrom(et))
                 {
                     if (cur != null && ((IList)cur).Count > 0) continue;
