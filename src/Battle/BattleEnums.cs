@@ -157,6 +157,5 @@ public enum LoadingType
 public enum GameToViewInfo
 {
     PowerOn,
-    PowerOff,
-    PowerBlade
+    PowerOff
 }

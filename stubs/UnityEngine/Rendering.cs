@@ -193,7 +193,15 @@ namespace UnityEngine
         [field: SerializeField] public WrapMode wrapMode { get; set; }
         [field: SerializeField] public bool playAutomatically { get; set; } = true;
         public bool isPlaying => wrapMode == WrapMode.Loop && playedAt > float.NegativeInfinity || Time.time - playedAt < m_ClipLength;
-        public bool Play() { playedAt = Time.time; return true; }
+        // The clip's closing animation event: a method of a script on this object, called when the clip ends.
+        [SerializeField] string m_EndEvent;
+        public bool Play()
+        {
+            playedAt = Time.time;
+            var target = string.IsNullOrEmpty(m_EndEvent) ? null : System.Array.Find(GetComponents<MonoBehaviour>(), m => m.GetType().GetMethod(m_EndEvent, EngineLoop.AnyInstance) != null);
+            if (target != null) target.Invoke(m_EndEvent, m_ClipLength);
+            return true;
+        }
         public bool Play(string animation) => Play();
         public void Stop() => playedAt = float.NegativeInfinity;
         public void Stop(string name) => Stop();
