@@ -1,6 +1,6 @@
 // Stands in for the SuperScrollView plug-in's LoopListView2 and LoopListViewItem2: a vertical list
 // that builds every row through the callback it is initialised with, from the child item templates
-// named by NewListViewItem, reusing hidden rows, and lays them out top to bottom.
+// named by NewListViewItem, reusing hidden rows in the order they were hidden, and lays them out top to bottom.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,7 +21,7 @@ namespace SuperScrollView
     {
         Func<LoopListView2, int, LoopListViewItem2> onGetItemByIndex;
         readonly List<LoopListViewItem2> shown = new List<LoopListViewItem2>();
-        readonly Dictionary<string, Stack<LoopListViewItem2>> pool = new Dictionary<string, Stack<LoopListViewItem2>>();
+        readonly Dictionary<string, Queue<LoopListViewItem2>> pool = new Dictionary<string, Queue<LoopListViewItem2>>();
         readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         int count, building = -1;
 
@@ -49,8 +49,8 @@ namespace SuperScrollView
             {
                 if (!item) continue;
                 item.gameObject.SetActive(false);
-                if (!pool.TryGetValue(item.prefabName, out var stack)) pool[item.prefabName] = stack = new Stack<LoopListViewItem2>();
-                stack.Push(item);
+                if (!pool.TryGetValue(item.prefabName, out var queue)) pool[item.prefabName] = queue = new Queue<LoopListViewItem2>();
+                queue.Enqueue(item);
             }
             shown.Clear();
             for (int i = 0; i < count && onGetItemByIndex != null; i++)
@@ -66,8 +66,8 @@ namespace SuperScrollView
         public LoopListViewItem2 NewListViewItem(string itemPrefabName)
         {
             LoopListViewItem2 item = null;
-            if (pool.TryGetValue(itemPrefabName, out var stack))
-                while (stack.Count > 0 && !item) item = stack.Pop();
+            if (pool.TryGetValue(itemPrefabName, out var queue))
+                while (queue.Count > 0 && !item) item = queue.Dequeue();
             if (!item)
             {
                 var go = Instantiate(Template(itemPrefabName), Content);
