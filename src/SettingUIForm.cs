@@ -64,8 +64,7 @@ public class SettingUIForm : UGuiFormLogic
     }
 
     /// <summary>
-    /// Reads the setting before toggling it, so the mute call below uses the value from before the
-    /// click.
+    /// Reads the setting before toggling it: a group that was on is muted by the click.
     /// </summary>
     private void OnSoundButtonClick()
     {
@@ -78,13 +77,12 @@ public class SettingUIForm : UGuiFormLogic
         {
             Logic.Setting.OpenSound();
         }
-        GameEntry.Sound.Mute("UISound", !isSoundOn);
+        GameEntry.Sound.Mute("UISound", isSoundOn);
         RefreshSetting();
     }
 
     /// <summary>
-    /// Reads the setting before toggling it, so the mute call below uses the value from before the
-    /// click.
+    /// Reads the setting before toggling it: a group that was on is muted by the click.
     /// </summary>
     private void OnMusicButtonClick()
     {
@@ -99,7 +97,7 @@ public class SettingUIForm : UGuiFormLogic
         }
 
         //Music
-        GameEntry.Sound.Mute("Music", !isMusicOn);
+        GameEntry.Sound.Mute("Music", isMusicOn);
         RefreshSetting();
 
     }

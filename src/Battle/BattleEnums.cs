@@ -50,7 +50,8 @@ public enum TouchState
 public enum TipsType
 {
     DotLine,
-    Waringline,
+    // The warning the cut check sends is the dotted line the info view draws.
+    Waringline = DotLine,
     SlashRay,
     SlashRay_Power,
     DeadDart

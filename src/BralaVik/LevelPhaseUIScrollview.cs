@@ -185,6 +185,7 @@ namespace BralaVik {
         private LoopListViewItem2 NewLoopViewLevelItem(LevelTreeData treeData) {
             LoopListViewItem2 item = loopListView.NewListViewItem("LevelItems");
             var viewGroup = item.GetComponent<LevelItemGroup>();
+            viewGroup.ResetItemState();
             viewGroup.Init(treeData.PhaseId, treeData.Data);
             return item;
         }
