@@ -151,6 +151,7 @@ public class BattleReliveUIForm : UGuiFormLogic
             GameUIManager.Instance.OpenTipUIForm("Tips_VideoUnready");
             return;
         }
+        Logic.Ad.instance.AddRewardPlayCount();
         Logic.Statistics.instance.ReliveCount++;
         Logic.Statistics.instance.VideoReliveCount++;
         OnRelive();

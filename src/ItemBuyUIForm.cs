@@ -122,6 +122,7 @@ public class ItemBuyUIForm : UGuiFormLogic
 
         if (ae.isSuccess)
         {
+            Logic.Ad.instance.AddRewardPlayCount();
             Logic.Statistics.instance.VideoBuyItemCount++;
             GameEntry.Sdk.SendEvent("buyitem", "level",
                 Logic.Statistics.instance.LevelData.id, "type", "ad", "buyitem",

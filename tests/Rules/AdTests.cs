@@ -86,7 +86,7 @@ public class AdTests : IDisposable
         Assert.True(Ad.instance.CheckBuyItemCoinRewardVideoAD(81));
     }
 
-    [Fact(Skip = "fault: src/BattleReliveUIForm.cs OnADEvent (and src/ItemBuyUIForm.cs OnADEvent) never call Logic.Ad.instance.AddRewardPlayCount(), so relive and item videos never reach ToolsVideo_ShowTime")]
+    [Fact]
     public void AWatchedReliveVideoCountsTowardsTheDailyLimit()
     {
         // Lost on level 1 after a 16.7% cut, with level 2 cleared so the video is offered.

@@ -36,9 +36,9 @@ public static class Rig
         return launcher;
     }
 
-    /// <summary>Level 1 (chosen from the level list when later levels are saved as cleared) with
-    /// its tutorial saved as done, running: a 4.4 x 6 rectangle centred on 0
-    /// and two still darts at (0, 0.7) and (0, -0.7).</summary>
+    /// <summary>Level 1 running, its tutorial saved as done: a 4.4 x 6 rectangle centred on 0 and two
+    /// still darts at (0, 0.7) and (0, -0.7). Chosen from the level list when a save has later
+    /// levels cleared.</summary>
     public static Launcher Battle(string folder = null, bool fromLevelList = false)
     {
         folder = folder ?? NewSaveFolder();
