@@ -44,30 +44,41 @@ namespace Entitas
             {
                 return;
             }
-            foreach (var e in _collector.collectedEntities)
+            var collected = new List<TEntity>(_collector.collectedEntities);
+            _collector.ClearCollectedEntities();
+            Reactive.Run(this, collected, _buffer, Filter, Execute);
+        }
+    }
+
+    static class Reactive
+    {
+        /// <summary>Retains the collected entities that pass the filter, executes on them, then releases them.</summary>
+        internal static void Run<TEntity>(object owner, List<TEntity> collected, List<TEntity> buffer,
+            System.Func<TEntity, bool> filter, System.Action<List<TEntity>> execute) where TEntity : class, IEntity
+        {
+            foreach (var e in collected)
             {
-                if (Filter(e))
+                if (filter(e))
                 {
-                    e.Retain(this);
-                    _buffer.Add(e);
+                    e.Retain(owner);
+                    buffer.Add(e);
                 }
             }
-            _collector.ClearCollectedEntities();
-            if (_buffer.Count == 0)
+            if (buffer.Count == 0)
             {
                 return;
             }
             try
             {
-                Execute(_buffer);
+                execute(buffer);
             }
             finally
             {
-                foreach (var e in _buffer)
+                foreach (var e in buffer)
                 {
-                    e.Release(this);
+                    e.Release(owner);
                 }
-                _buffer.Clear();
+                buffer.Clear();
             }
         }
     }
@@ -127,31 +138,9 @@ namespace Entitas
                     collector.ClearCollectedEntities();
                 }
             }
-            foreach (var e in _collectedEntities)
-            {
-                if (Filter(e))
-                {
-                    e.Retain(this);
-                    _buffer.Add(e);
-                }
-            }
+            var collected = new List<TEntity>(_collectedEntities);
             _collectedEntities.Clear();
-            if (_buffer.Count == 0)
-            {
-                return;
-            }
-            try
-            {
-                Execute(_buffer);
-            }
-            finally
-            {
-                foreach (var e in _buffer)
-                {
-                    e.Release(this);
-                }
-                _buffer.Clear();
-            }
+            Reactive.Run(this, collected, _buffer, Filter, Execute);
         }
     }
 
