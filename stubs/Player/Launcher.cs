@@ -12,7 +12,8 @@ using UnityGameFramework.Runtime;
 
 public class Launcher
 {
-    public const float FrameStep = 1f / 30f;
+    // Frames run at the engine's fixed step, the step the game's time service counts per frame.
+    public const float FrameStep = 0.02f;
 
     public static readonly string[] UIGroups = { "ui", "loading", "resourceBar", "pop", "msg" };
 

@@ -42,10 +42,10 @@ public class CutRulesTests
 
     [Theory]
     [InlineData(1, 5f / 6f)]
-    [InlineData(4, 1f)]
+    [InlineData(7, 1f)]
     public void ASwipeLongerThanASecondInsideTheShapeIsCancelled(int detours, float areaLeft)
     {
-        // Each detour inside the shape takes 8 frames of 1/30 s.
+        // Each detour inside the shape takes 8 frames of 0.02 s.
         var game = Rig.Battle();
         var path = new System.Collections.Generic.List<Vector2> { new Vector2(-3, -2), new Vector2(-1, -2) };
         for (int i = 0; i < detours; i++)
