@@ -162,7 +162,6 @@ namespace UnityGameFramework.Runtime
 
         public UIForm GetUIForm(int serialId) => OpenForms.FirstOrDefault(f => f.SerialId == serialId);
         public UIForm GetUIForm(string uiFormAssetName) => OpenForms.FirstOrDefault(f => f.UIFormAssetName == uiFormAssetName);
-        public UIForm[] GetAllLoadedUIForms() => OpenForms.ToArray();
 
         public int OpenUIForm(string uiFormAssetName, string uiGroupName, object userData) => OpenUIForm(uiFormAssetName, uiGroupName, false, userData);
 

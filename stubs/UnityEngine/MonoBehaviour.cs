@@ -27,7 +27,6 @@ namespace UnityEngine
             var m = GetType().GetMethod(methodName, EngineLoop.AnyInstance);
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
         public void StopAllCoroutines() { foreach (var co in routines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) => StartCoroutine(DelayedCall(methodName, time));

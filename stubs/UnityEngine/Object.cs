@@ -52,7 +52,6 @@ namespace UnityEngine
             if (Dead(obj)) return;
             EngineLoop.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
