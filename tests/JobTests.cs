@@ -404,7 +404,9 @@ public class JobTests
 
         Assert.Equal("Chinese", LocalizationManager.CurrentLanguage);
         Assert.Equal("Chinese", Saved("Setting.Language").GetString());
-        Assert.Equal("切切大师", TextIn("U_StartUI", "Title"));
+        Assert.True(launcher.Click("SettingButton"));
+        launcher.Wait(0.5f);
+        Assert.Equal("设置", TextIn("U_SettingUI", "Title"));
         Assert.Equal(0, Saved("Setting.SoundMuted").GetInt32());
         Assert.Equal(0, Saved("Setting.MusicMuted").GetInt32());
         Assert.True(BralaVik.GameEntry.Sound.GetSoundGroup("UISound").Mute, "sound turned off but the UISound group is not muted");

@@ -117,7 +117,7 @@ public class Launcher
         return EngineLoop.AllRootObjects.SelectMany(r => r.GetComponentsInChildren<T>(false)).Where(c => c.gameObject.activeInHierarchy).ToArray();
     }
 
-    /// <summary>The open forms with their texts and, in battle, the state, the area left, darts and obstacles.</summary>
+    /// <summary>The open forms with their texts and, in battle, the state, the area left, darts, obstacles and item drops.</summary>
     public string Show()
     {
         var sb = new StringBuilder();
@@ -153,6 +153,11 @@ public class Launcher
             foreach (var obstacle in contexts.game.GetEntities(GameMatcher.AllOf(GameMatcher.ShapeInfo).NoneOf(GameMatcher.MainInfo)))
             {
                 sb.Append("  obstacle ").Append(obstacle.hasPosition ? obstacle.position.Position.ToString() : "").AppendLine();
+            }
+            foreach (var drop in Shown<BonusView>())
+            {
+                var entity = (GameEntity)drop.gameObject.GetEntityLink().entity;
+                sb.Append("  drop ").Append(entity.itemBonus.TableID).Append(" ").Append(((Vector2)drop.transform.position).ToString()).AppendLine();
             }
         }
         return sb.ToString().TrimEnd();
