@@ -87,6 +87,6 @@ public abstract class ABSTutorialView : AbstractView, ITutorialNotifyListener
     private float GetCameraRightX()
     {
         Debug.Log(_Camera.ScreenToWorldPoint(new Vector3(1, _Camera.pixelHeight, _Camera.nearClipPlane)).x + " - " +  transform.position.x);
-        return Mathf.Abs(_Camera.ScreenToWorldPoint(new Vector3(0, _Camera.pixelHeight, _Camera.nearClipPlane)).x) + Mathf.Abs(transform.position.x);
+        return _Camera.ScreenToWorldPoint(new Vector3(_Camera.pixelWidth, _Camera.pixelHeight, _Camera.nearClipPlane)).x - transform.position.x;
     }
 }

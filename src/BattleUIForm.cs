@@ -480,20 +480,20 @@ public class BattleUIForm : Game.GameFramework.Extensions.UI.UGuiFormLogic
         var itemId = readyItem.ItemID;
 
         var item = GameEntry.DataTable.GetDataTable<DRItems>().GetDataRow(itemId);
+        // Recorded whether or not an expiry animation plays; with one, the permanent item count is
+        // updated after the animation calls back, without one at once.
+        statistics.AddInvalidItem(item.Id);
         if (item.EffectAnimation != "0")
         {
             //播放道具失效特效
             var aniName = string.Format("Item_{0}", item.EffectAnimation);
-            if (!GameBattleResource.BattleResource.HasAsset(aniName))
+            if (GameBattleResource.BattleResource.HasAsset(aniName))
             {
+                ShowItemEffectInvalid(item, aniName, () => { Logic.Items.UsePermanentItem(item.Id, count); });
                 return;
             }
-
-            // Recorded only when the expiry animation asset exists; the permanent item count is
-            // updated after the animation calls back.
-            statistics.AddInvalidItem(item.Id);
-            ShowItemEffectInvalid(item, aniName, () => { Logic.Items.UsePermanentItem(item.Id, count); });
         }
+        Logic.Items.UsePermanentItem(item.Id, count);
     }
 
     private void ShowItemEffectInvalid(DRItems item, string animationName, LevelItemEffect.Callback callback)

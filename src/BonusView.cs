@@ -143,13 +143,13 @@ public class BonusView : AbstractView
 
     /// <summary>
     /// Called when the entry animation ends. The direction points at the world origin; it would be
-    /// zero if the item starts exactly there.
+    /// zero if the item starts exactly there. An item already tapped stays still.
     /// </summary>
     public void OnInDone()
     {
         vec = (Vector2.zero - (Vector2) transform.position);
         vec.Normalize();
-        isMove = true;
+        isMove = !isSelected;
     }
 
     /// <summary>

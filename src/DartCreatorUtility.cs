@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using BralaVik;
 using UnityEngine;
 
@@ -76,8 +77,8 @@ public static class DartCreatorUtility
                 for (int i = 0; i < pathStrs.Length ; i++)
                 {
                     string[] content = pathStrs[i].Split(new char[]{ ','});
-                    float x = float.Parse(content[0]);
-                    float y = float.Parse(content[1]);
+                    float x = float.Parse(content[0], CultureInfo.InvariantCulture);
+                    float y = float.Parse(content[1], CultureInfo.InvariantCulture);
                     vec2.Add(new Vector2(x,y));
                 }
                 // Path darts follow their path instead of free movement. Index 1 with From means

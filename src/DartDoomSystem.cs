@@ -70,9 +70,9 @@ public class DartDoomSystem : IInitializeSystem, IExecuteSystem
                         effect.AddAsset("P_SplitDart_Brust");
                         effect.AddPosition(entity.position.Position);
                         effect.AddDestroyFrame(2);
+                        CreatChild(entity);
+                        entity.AddDestroyed(DestroyType.NormalDestroy);
                     }
-                    CreatChild(entity);
-                    entity.AddDestroyed(DestroyType.NormalDestroy);
                     break;
             }
         }

@@ -56,8 +56,8 @@ public class DartDragonChildMoveSystem : IExecuteSystem
             curD = Vector3.Distance(m, c);
             if (curD > d)
             {
-                // Snaps the follower toward the mother when it is beyond distance d.
-                item.position.Position += (m - c) * (curD - d);
+                // Snaps the follower toward the mother, back to distance d, when it is beyond it.
+                item.position.Position += (m - c).normalized * (curD - d);
             }
         }
     }

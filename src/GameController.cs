@@ -189,7 +189,8 @@ public class GameController : BaseController
         var entities = context.GetEntitiesWithItemInfo(string.Format("item_{0}", itemInfo.ID));
         foreach (var entity in entities)
         {
-            entity.AddDestroyed(DestroyType.NormalDestroy);
+            if (!entity.hasDestroyed)
+                entity.AddDestroyed(DestroyType.NormalDestroy);
         }
 
         var itemEntity = context.CreateEntity();

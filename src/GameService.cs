@@ -14,8 +14,7 @@ public class GameService : IGameService
 
     public void Save<T>(string key, object _object)
     {
-        // The data is saved as bool regardless of T.
-        SaveData.instance.Save<bool>(key, _object);
+        SaveData.instance.Save<T>(key, _object);
     }
 
     public T Load<T>(string key) 

@@ -103,9 +103,9 @@ public partial class InputServerice : AbsService, IInputService
         switch (State)
         {
             case BattleState.Battle_Init:
-                // At init only the flag is cleared and no handlers are detached, so handlers still
-                // attached remain and a later enable attaches them again.
-                isEnable = false;
+                // Handlers still attached from an earlier run are detached, so a later enable
+                // attaches them once.
+                disenable();
                 break;
             case BattleState.Battle_Running:
                 enable();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Entitas;
 using BralaVik;
@@ -90,8 +91,8 @@ public class ItemHandleSystem : IExecuteSystem, IInitializeSystem
         }
         else if (info.ID == 5)//时间减慢
         {
-            _soundService.PlaySound("Effect_Battle_Item_Use_Slow ");
-            SlowDown(float.Parse(_dataService.GetItemParam(entity.itemInfo.Info.ID, "timeSpeed")));
+            _soundService.PlaySound("Effect_Battle_Item_Use_Slow");
+            SlowDown(float.Parse(_dataService.GetItemParam(entity.itemInfo.Info.ID, "timeSpeed"), CultureInfo.InvariantCulture));
         }
         else if (info.ID == 1)//盾牌
         {

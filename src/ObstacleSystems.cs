@@ -35,15 +35,15 @@ public class ShapeHurtSystem : IInitializeSystem, IExecuteSystem
     {
         foreach (GameEntity entity in entitys.GetEntities())
         {
-            // A zero duration or interval marks the shape as always harmful. The return ends the
-            // whole pass for this frame, so other shapes wait until the next frame.
+            // A zero duration or interval marks the shape as always harmful; it skips the timed
+            // switch and the other shapes are still updated.
             if (entity.shapeHurt.Duration == 0f || entity.shapeHurt.IntervalTime == 0f)
             {
                 if (!entity.effectStatus.Status)
                 {
                     entity.ReplaceEffectStatus(true);
                     entity.shapeHurt.Status = ObstacleStatus.Hurt;
-                    return;
+                    continue;
                 }
                 continue;
             }

@@ -47,18 +47,18 @@ public class PathMoveSystem : IInitializeSystem, IExecuteSystem
             }
             SlashMath.CircleSegmentIntersectionVector(_main.shapeInfo.shapes, true, item.position.Position, radius,
                 ref tempDis, ref faceVec);
-            // A non-zero push vector means the entity overlaps a shape edge. It turns around and
-            // is moved back out by that vector.
+            // A non-zero push vector means the entity overlaps a shape edge. It turns around, its
+            // target staying on the path at either end, and is moved back out by that vector.
             if (faceVec.x != 0 || faceVec.y != 0)
             {
                 if (pathMove.Status == MoveFromToStatus.From)
                 {
-                    item.pathMove.CurrTargetPathIndex--;
+                    item.pathMove.CurrTargetPathIndex = Mathf.Max(0, item.pathMove.CurrTargetPathIndex - 1);
                     item.pathMove.Status = MoveFromToStatus.To;
                 }
                 else
                 {
-                    item.pathMove.CurrTargetPathIndex++;
+                    item.pathMove.CurrTargetPathIndex = Mathf.Min(pathMove.Path.Count - 1, item.pathMove.CurrTargetPathIndex + 1);
                     item.pathMove.Status = MoveFromToStatus.From;
                 }
                 nowPos -= faceVec;

@@ -45,10 +45,9 @@ public class RemoveEntityView : MonoBehaviour
         }
         GameObject money = GameObject.Instantiate(asset);
 
-        // Position is set before reparenting, so the value is read relative to whatever parent the
-        // new object has at that moment.
-        money.transform.localPosition = this.gameObject.transform.localPosition;
+        // Reparented first, so the local position is taken under the piece's own parent.
         money.transform.parent = this.gameObject.transform.parent;
+        money.transform.localPosition = this.gameObject.transform.localPosition;
 
         MoveToMoneny move_to_money = money.GetComponent<MoveToMoneny>();
         // The effect receives this view so it can drive the cut piece toward the counter.

@@ -67,12 +67,15 @@ public class Shake : MonoBehaviour {
     }
 
     /// <summary>
-    /// Puts the transform back and stops updating; it does nothing when no shake is active.
+    /// Puts the transform back, clears the running time and magnitude and stops updating; it does
+    /// nothing when no shake is active.
     /// </summary>
     public void Reset()
     {
         if (!isShaking) return;
         transform.position = defaultPos;
+        curMagnitude = 0;
+        curTime = 0;
         isShaking = false;
         enabled = false;
     }
@@ -129,9 +132,8 @@ public class Shake : MonoBehaviour {
                     curMagnitude = Mathf.Lerp(_magnitude, 0, (durPer - _maxMagnitudeTime) / (1 - _maxMagnitudeTime));
                 }
 
-                // The offset is taken around the world origin in X and Y rather than around
-                // defaultPos; only Z is kept from defaultPos.
-                pos = UnityEngine.Random.insideUnitCircle * curMagnitude;
+                // The offset is taken around defaultPos in X and Y; Z is kept from defaultPos.
+                pos = UnityEngine.Random.insideUnitCircle * curMagnitude + (Vector2)defaultPos;
                 pos.z = defaultPos.z;
                 transform.position = pos;
             }

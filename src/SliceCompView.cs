@@ -41,11 +41,11 @@ public class SliceCompView {
                 rigidbody.isKinematic = false;
                 rigidbody.gravityScale = 1;
 
-                Vector3 aCenter = go.GetComponent<MeshFilter>().mesh.bounds.center;
+                Vector3 aCenter = go.transform.TransformPoint(go.GetComponent<MeshFilter>().mesh.bounds.center);
                 Vector2 point = new Vector2(aCenter.x, aCenter.y);
 
-                // Small sideways push applied at the mesh centre so the pieces drift apart as they
-                // fall.
+                // Small sideways push applied at the mesh centre, in world space, so the pieces drift
+                // apart as they fall.
                 rigidbody.AddForceAtPosition(new Vector2(5, 0), point);
             }
             
@@ -70,6 +70,9 @@ public class SliceCompView {
         Slice2D aSlice2D = slicer.ExplodingSlice(cutter);
         foreach (GameObject go in aSlice2D.gameObjects)
         {
+            GameObject.Destroy(go.GetComponent<DartView>());
+            GameObject.Destroy(go.GetComponent<NodeAutoRotate>());
+
             Rigidbody2D rigidbody = go.GetComponent<Rigidbody2D>();
             if (rigidbody == null)
             {
@@ -80,7 +83,7 @@ public class SliceCompView {
                 rigidbody.isKinematic = false;
                 rigidbody.gravityScale = 1;
 
-                Vector3 aCenter = go.GetComponent<MeshFilter>().mesh.bounds.center;
+                Vector3 aCenter = go.transform.TransformPoint(go.GetComponent<MeshFilter>().mesh.bounds.center);
                 Vector2 point = new Vector2(aCenter.x, aCenter.y);
 
                 // Much stronger push than the line cut, so exploded pieces fly further.

@@ -138,6 +138,7 @@ public class JobTests
         var launcher = Launch();
         var seen = new HashSet<string>();
         BattleState stateUnderReady = BattleState.Battle_None;
+        string readyGroup = null;
 
         Assert.True(launcher.Click("BattleButton"));
         for (int i = 0; i < 300 && State != BattleState.Battle_Running; i++)
@@ -146,6 +147,7 @@ public class JobTests
             if (Open("U_ReadyUI") && stateUnderReady == BattleState.Battle_None)
             {
                 stateUnderReady = State;
+                readyGroup = Launcher.Shown<UIForm>().Single(f => f.UIFormAssetName.EndsWith("U_ReadyUI.prefab")).UIGroup.Name;
             }
             launcher.Frame();
         }
@@ -154,6 +156,7 @@ public class JobTests
         Assert.Contains("U_LoadUI", seen);
         Assert.Contains("U_ReadyUI", seen);
         Assert.Equal(BattleState.Battle_Init, stateUnderReady);
+        Assert.Equal("pop", readyGroup);
         Assert.Equal(new[] { "U_BattleUI" }, Forms());
         Assert.Equal("1", TextIn("U_BattleUI", "levelText"));
         Assert.Equal(2, Contexts.sharedInstance.game.GetEntities(GameMatcher.DartInfo).Length);
@@ -279,7 +282,9 @@ public class JobTests
 
         launcher.Wait(4f);
         Assert.True(launcher.Click("Button_Next"));
+        Assert.True(launcher.Click("Button_Close1"));
         UntilRunning(launcher);
+        launcher.Wait(1f);
         Assert.Equal(new[] { "U_BattleUI" }, Forms());
         Assert.Equal("2", TextIn("U_BattleUI", "levelText"));
     }

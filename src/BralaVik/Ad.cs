@@ -92,11 +92,10 @@ namespace BralaVik
             /// <returns></returns>
             private string RealDayTime()
             {
-                // Builds the per-day key suffix without zero padding, so the same digit run can
-                // come from two dates, e.g. year 2020 with 1/11 and with 11/1 both give "2020111"
-                // and share one counter.
+                // Builds the per-day key suffix with month and day padded to two digits, so each
+                // date has its own counter, e.g. 2020-01-11 gives "20200111".
                 var d = DateTime.Today;
-                return string.Format("{0}{1}{2}", d.Year, d.Month, d.Day);
+                return string.Format("{0}{1:D2}{2:D2}", d.Year, d.Month, d.Day);
             }
 
             /// <summary>

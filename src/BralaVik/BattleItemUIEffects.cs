@@ -156,7 +156,8 @@ namespace BralaVik
         /// </summary>
         private void OnDisable()
         {
-            for (int i = 0; i < mItemEffects.Count; i++)
+            // Runs backwards so removing an effect does not skip the next one.
+            for (int i = mItemEffects.Count - 1; i > -1; i--)
             {
                 RemoveItemEffect(mItemEffects[i]);
             }

@@ -238,10 +238,9 @@ namespace BralaVik
         IEnumerator RefreshScore()
         {
             yield return new WaitForSeconds(1f);
-            // yield return null only waits a frame; it does not leave the coroutine, so the code
-            // below still runs.
+            // A screen already being left does not count up.
             if (isCleanUp)
-                yield return null;
+                yield break;
             if (level == null || currentScore == level.maxScore)
             {
                 if (currScoreSoundID != -1)
@@ -332,18 +331,18 @@ namespace BralaVik
             starIndex++;
             if (Logic.Statistics.instance.NewLevelData.maxStars >= (starIndex + 1))
             {
-                GameEntry.Resource.LoadAsset(Utility.Asset.GetUIItemsAsset("StarsParticle"),
-                new LoadAssetCallbacks(LoadAssetSuccess));
+                GameEntry.Resource.LoadAsset(Utility.Asset.GetUIItemsAsset("StarsParticle"), null,
+                new LoadAssetCallbacks(LoadAssetSuccess), starIndex);
             }
         }
 
         /// <summary>
-        /// Parents the particle to starsObjects[starIndex] as it is when loading finishes; it
-        /// relies on starIndex staying in 0..2.
+        /// Parents the particle to the star that asked for it, whose index comes as userData; it
+        /// relies on that index staying in 0..2.
         /// </summary>
         void LoadAssetSuccess(string assetName, object asset, float duration, object userData)
         {
-            GameObject go = GameObject.Instantiate(asset as GameObject, this.starsObjects[starIndex].transform);
+            GameObject go = GameObject.Instantiate(asset as GameObject, this.starsObjects[(int)userData].transform);
             go.transform.localPosition = new Vector3(0,-71,0);
             go.GetComponent<ParticleSystem>().Play();
             particleObjects.Add(go);
@@ -385,12 +384,13 @@ namespace BralaVik
         }
         #region Button事件
         /// <summary>
-        /// isGoback makes repeated taps a no-op. The level is unloaded behind a loading screen, and
-        /// the battle UI is closed once the level-select form opens.
+        /// isGoback makes repeated taps a no-op, and a restart or next already under way blocks it.
+        /// The level is unloaded behind a loading screen, and the battle UI is closed once the
+        /// level-select form opens.
         /// </summary>
         void OnBattleClose()
         {
-            if (isGoback)
+            if (isGoback || isRepeat || isNext)
                 return;
             isGoback = true;
             DoRestartById("uiform_over_out");
@@ -415,12 +415,12 @@ namespace BralaVik
                 GameSoundManager.Instance.PlayUISound("Effect_UI_Star", false);
         }
         /// <summary>
-        /// Restart and next share a guard so only one transition can start. An interstitial may be
-        /// shown only after a failure; the restart continues regardless.
+        /// Restart, next and close share a guard so only one transition can start. An interstitial
+        /// may be shown only after a failure; the restart continues regardless.
         /// </summary>
         void OnBattleRestart()
         {
-            if (isRepeat || isNext)
+            if (isRepeat || isNext || isGoback)
                 return;
             isRepeat = true;
             if (!isSuccess && Logic.Ad.instance.CheckRestartInterstitialAD())
@@ -442,7 +442,7 @@ namespace BralaVik
 
         /// <summary>
         /// Falls back to the menu path when there is no next row or its phase is still locked;
-        /// OnBattleClose has its own guard, so isNext stays set as well.
+        /// isNext is cleared for OnBattleClose's guard, which sets isGoback instead.
         /// </summary>
         void _NextLevel()
         {
@@ -452,6 +452,7 @@ namespace BralaVik
                 GetDataTable<DRLevels>().GetDataRow(level.id + 1);
             if (NextLevel == null || !Logic.Level.IsUnlockPhase(NextLevel.Phase))
             {
+                isNext = false;
                 OnBattleClose();
                 return;
             }
@@ -469,7 +470,7 @@ namespace BralaVik
 
         public void OnBattleNext()
         {
-            if (isRepeat || isNext)
+            if (isRepeat || isNext || isGoback)
                 return;
             isNext = true;
 
@@ -531,7 +532,7 @@ namespace BralaVik
         }
         void CleanUp()
         {
-            // Makes RefreshScore skip its early-exit check path on the next wait.
+            // Makes RefreshScore end without counting up if it has not started yet.
             isCleanUp = true;
             GameEntry.Event.Fire(this, new UItoGameEvent(BridgeState.UIQuit));
         }

@@ -67,7 +67,7 @@ namespace BralaVik
 
         public void OpenReadyUIForm()
         {
-            OpenUIForm("U_ReadyUI", "pop", null);
+            OpenUIForm("U_ReadyUI", "pop", null, null);
         }
 
         public void ShowTip(string tip)

@@ -49,6 +49,8 @@ namespace BralaVik {
                 // the row.
                 MoveScrollViewToItemIndex();
             } else {
+                // Chapters unlocked since the last call change the row count.
+                loopListView.SetListItemCount(rowCount, false);
                 loopListView.RefreshAllShownItem();
                 loopListView.MovePanelToItemIndex(moveIndex, 0);
             }

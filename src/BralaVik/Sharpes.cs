@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using GameFramework;
 using GameFramework.DataTable;
 using BralaVik.Data;
@@ -42,7 +43,7 @@ namespace BralaVik
                     string[] param = gears[i].Split(new string[]{","}, StringSplitOptions.None);
                     if (param.Length > 2)
                     {
-                        Vector2 initialPos = new Vector2(float.Parse(param[1]), float.Parse(param[2]));
+                        Vector2 initialPos = new Vector2(float.Parse(param[1], CultureInfo.InvariantCulture), float.Parse(param[2], CultureInfo.InvariantCulture));
                         int dartId = int.Parse(param[0]);
                         IDataTable<DRDarts> idrf = GameEntry.DataTable.GetDataTable<DRDarts>();
                         DRDarts drdart = idrf.GetDataRow(dartId);

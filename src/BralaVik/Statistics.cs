@@ -264,7 +264,7 @@ namespace BralaVik
                 {
                     DRItems item = canDropList[i];
                     currentWeight += item.Weight;
-                    if (randowWeight <= currentWeight)
+                    if (randowWeight < currentWeight)
                     {
                         dropItem = item;
                         break;

@@ -19,9 +19,8 @@ namespace BralaVik
 
         public override void RefreshEffect()
         {
-            // Starts the timer two seconds in the past, so the effect ends two seconds before
-            // mItem.Time.
-            startTime = realtimeSinceStartup - 2;
+            // Starts the timer now, so the effect runs the item's full mItem.Time.
+            startTime = realtimeSinceStartup;
             RefreshItemObject(mItemObj);
         }
 

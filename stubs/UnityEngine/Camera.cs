@@ -24,6 +24,7 @@ namespace UnityEngine
             }
         }
 
+        public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
         public float aspect => (float)Screen.width / Screen.height;
 

@@ -9,7 +9,7 @@ using static BralaVik.Logic;
 [Collection("Game")]
 public class AdTests : IDisposable
 {
-    static readonly string TodayKey = string.Format("__RewardVideoCount{0}{1}{2}", DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day);
+    static readonly string TodayKey = string.Format("__RewardVideoCount{0}{1:D2}{2:D2}", DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day);
 
     /// <summary>Started with a cleared level, coins and today's video count saved as given.</summary>
     static void Start(int maxLevel, int gold, int videosToday)

@@ -1,5 +1,6 @@
 // Losing and the shield in CheckSlashInfoSystem: a swipe that touches a dart that cannot be cut, an
-// electric fence or a burning obstacle edge loses the battle, unless a shield takes the hit.
+// electric fence or a burning obstacle edge loses the battle, unless a shield takes the hit; an
+// obstacle with no interval (ShapeHurtSystem) burns all the time.
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,20 @@ public class HazardTests
             Assert.Equal(0, Contexts.sharedInstance.gameInfo.itemShield.Count);
         }
         Assert.Equal(1f, Rig.AreaLeft, 3);
+    }
+
+    [Fact]
+    public void AnObstacleWithNoIntervalBurnsEveryFrame()
+    {
+        var game = Rig.Battle();
+        GameEntity obstacle = Rig.AddObstacle(2, new Vector2(0, -2));
+        obstacle.AddShapeHurt(0, 0, 0, ObstacleStatus.Normal);
+        obstacle.AddEffectStatus(false);
+        for (int i = 0; i < 3; i++)
+        {
+            game.Frame();
+            Assert.True(obstacle.effectStatus.Status);
+        }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 // ItemHandleSystem: items used in a running level 1 battle, as the item bar sends them.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -40,20 +41,52 @@ public class ItemTests
         Assert.Equal(2, Contexts.sharedInstance.gameInfo.itemShield.Count);
     }
 
+    [Fact]
+    public void AnItemUsedAgainBeforeTheLastOneIsClearedLeavesOneLiveItem()
+    {
+        var game = Rig.Battle();
+        for (int i = 0; i < 3; i++)
+        {
+            BralaVik.GameEntry.Event.FireNow(game, new UseItemToGameEvent(5));
+        }
+        game.Wait(0.1f);
+        Assert.Single(Rig.Game.GetEntities(GameMatcher.ItemInfo));
+        Assert.Equal(0.5f, Time.timeScale);
+    }
+
     [Theory]
     [InlineData(5)]
     [InlineData(3)]
     public void ATimedItemIsUndoneWhenItsTimeIsUp(int itemId)
     {
-        // Items.txt: the hourglass sets time speed 0.5, the fire blade pierces obstacles; both last 5 s.
-        var game = Rig.Battle();
-        System.Func<bool> on = () => itemId == 5 ? Time.timeScale == 0.5f : Rig.Game.isItemPowerBlade;
-        Use(game, itemId);
-        Assert.True(on());
-        game.Wait(4.5f);
-        Assert.True(on());
-        game.Wait(1f);
-        Assert.False(on());
-        Assert.Equal(1f, Time.timeScale);
+        // Items.txt: the hourglass sets time speed 0.5, the fire blade pierces obstacles; both last
+        // 5 s. Used as a tapped drop, so the battle screen shows the item's slot, on a device whose
+        // numbers have a decimal comma.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var game = Rig.Battle();
+            System.Func<bool> on = () => itemId == 5 ? Time.timeScale == 0.5f : Rig.Game.isItemPowerBlade;
+            System.Func<int> slots = () =>
+            {
+                Transform effects = Launcher.Shown<BralaVik.BattleItemUIEffects>().Single().transform;
+                return Enumerable.Range(0, effects.childCount).Count(i => effects.GetChild(i).gameObject.activeSelf);
+            };
+            BralaVik.GameEntry.Event.Fire(game, new UseItemEvenArgs(BralaVik.GameEntry.DataTable.GetDataTable<BralaVik.DRItems>().GetDataRow(itemId)));
+            game.Wait(0.1f);
+            Assert.True(on());
+            game.Wait(4.5f);
+            Assert.True(on());
+            Assert.Equal(1, slots());
+            game.Wait(1f);
+            Assert.False(on());
+            Assert.Equal(1f, Time.timeScale);
+            game.Wait(1f);
+            Assert.Equal(0, slots());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
     }
 }

@@ -87,14 +87,20 @@ public class ProgressTests
     [Fact]
     public void AWinSavesTheLevelAndUnlocksThePhaseItsStarsReach()
     {
-        // Phase 2 needs 10 stars; 9 are saved and level 1 is won with 3.
+        // Phase 2 needs 10 stars; 9 are saved and level 1, chosen from the level list, is won with 3.
         string folder = Rig.NewSaveFolder();
         Rig.PreSave(folder, Constant.SaveData.NewLevelPhase, new LevelPhaseSaveData { phaseData = new Dictionary<int, PhaseSaveData> { { 1, new PhaseSaveData { IsUnlock = true, Stars = 9 } } } });
-        var game = Rig.Battle(folder);
+        var game = Rig.Battle(folder, fromLevelList: true);
         Assert.False(Level.IsUnlockPhase(2));
         Cut(game, -2);
         Cut(game, 2);
         game.Wait(3f);
+
+        // Back in the level list, phase 2 shows its levels and phase 3 stays locked below.
+        Assert.True(game.Click("Button_Close1"));
+        game.Wait(2f);
+        Assert.Equal(10, Launcher.Shown<LevelItem>().Length);
+        Assert.Single(Launcher.Shown<PhaseLockUI>());
 
         Rig.Start(folder);
         Assert.True(Level.IsUnlockPhase(2));
