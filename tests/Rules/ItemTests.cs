@@ -62,6 +62,7 @@ public class ItemTests
         // Items.txt: the hourglass sets time speed 0.5, the fire blade pierces obstacles; both last
         // 5 s. Used as a tapped drop, so the battle screen shows the item's slot, on a device whose
         // numbers have a decimal comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
@@ -86,7 +87,7 @@ public class ItemTests
         }
         finally
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 }
