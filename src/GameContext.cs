@@ -5,11 +5,11 @@
 public sealed class GameContext : Entitas.Context<GameEntity> {
 
     /// <summary>
-    /// Sizes the context for 51 component slots, matching GameComponentsLookup.TotalComponents,
-    /// with no starting creation index. SafeAERC makes retain and release on an entity throw on
+    /// Sizes the context for GameComponentsLookup.TotalComponents component slots, with no
+    /// starting creation index. SafeAERC makes retain and release on an entity throw on
     /// mismatched owners.
     /// </summary>
-    public GameContext() : base(51, 0, new Entitas.ContextInfo("Game",GameComponentsLookup.componentNames, GameComponentsLookup.componentTypes), (Entitas.IEntity entity) => new Entitas.SafeAERC(entity)) {
+    public GameContext() : base(GameComponentsLookup.TotalComponents, 0, new Entitas.ContextInfo("Game",GameComponentsLookup.componentNames, GameComponentsLookup.componentTypes), (Entitas.IEntity entity) => new Entitas.SafeAERC(entity)) {
     }
 
     /// <summary>

@@ -11,14 +11,14 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     /// The cast throws if a different component type sits at index 0, and GetComponent fails when
     /// none is present.
     /// </summary>
-    public AssetComponent asset { get { return (AssetComponent)GetComponent(0); } }
-    public bool hasAsset { get { return HasComponent(0); } }
+    public AssetComponent asset { get { return (AssetComponent)GetComponent(GameInfoComponentsLookup.Asset); } }
+    public bool hasAsset { get { return HasComponent(GameInfoComponentsLookup.Asset); } }
 
     /// <summary>
     /// Adding while one is already present throws, so use ReplaceAsset in that case.
     /// </summary>
     public void AddAsset(string newAssetName) {
-        var index = 0;
+        var index = GameInfoComponentsLookup.Asset;
         // CreateComponent may hand back a pooled instance, so every field is set again before it
         // is added.
         var component = CreateComponent<AssetComponent>(index);
@@ -27,35 +27,35 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     }
 
     public void ReplaceAsset(string newAssetName) {
-        var index = 0;
+        var index = GameInfoComponentsLookup.Asset;
         var component = CreateComponent<AssetComponent>(index);
         component.AssetName = newAssetName;
         ReplaceComponent(index, component);
     }
 
     public void RemoveAsset() {
-        RemoveComponent(0);
+        RemoveComponent(GameInfoComponentsLookup.Asset);
     }
 
-    public GameInfoTeardownListenerComponent gameInfoTeardownListener { get { return (GameInfoTeardownListenerComponent)GetComponent(1); } }
-    public bool hasGameInfoTeardownListener { get { return HasComponent(1); } }
+    public GameInfoTeardownListenerComponent gameInfoTeardownListener { get { return (GameInfoTeardownListenerComponent)GetComponent(GameInfoComponentsLookup.GameInfoTeardownListener); } }
+    public bool hasGameInfoTeardownListener { get { return HasComponent(GameInfoComponentsLookup.GameInfoTeardownListener); } }
 
     public void AddGameInfoTeardownListener(System.Collections.Generic.List<IGameInfoTeardownListener> newValue) {
-        var index = 1;
+        var index = GameInfoComponentsLookup.GameInfoTeardownListener;
         var component = CreateComponent<GameInfoTeardownListenerComponent>(index);
         component.value = newValue;
         AddComponent(index, component);
     }
 
     public void ReplaceGameInfoTeardownListener(System.Collections.Generic.List<IGameInfoTeardownListener> newValue) {
-        var index = 1;
+        var index = GameInfoComponentsLookup.GameInfoTeardownListener;
         var component = CreateComponent<GameInfoTeardownListenerComponent>(index);
         component.value = newValue;
         ReplaceComponent(index, component);
     }
 
     public void RemoveGameInfoTeardownListener() {
-        RemoveComponent(1);
+        RemoveComponent(GameInfoComponentsLookup.GameInfoTeardownListener);
     }
 
     /// <summary>
@@ -84,46 +84,46 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
         }
     }
 
-    public GameTipsComponent gameTips { get { return (GameTipsComponent)GetComponent(2); } }
-    public bool hasGameTips { get { return HasComponent(2); } }
+    public GameTipsComponent gameTips { get { return (GameTipsComponent)GetComponent(GameInfoComponentsLookup.GameTips); } }
+    public bool hasGameTips { get { return HasComponent(GameInfoComponentsLookup.GameTips); } }
 
     public void AddGameTips(TipsInfo newTipInfo) {
-        var index = 2;
+        var index = GameInfoComponentsLookup.GameTips;
         var component = CreateComponent<GameTipsComponent>(index);
         component.TipInfo = newTipInfo;
         AddComponent(index, component);
     }
 
     public void ReplaceGameTips(TipsInfo newTipInfo) {
-        var index = 2;
+        var index = GameInfoComponentsLookup.GameTips;
         var component = CreateComponent<GameTipsComponent>(index);
         component.TipInfo = newTipInfo;
         ReplaceComponent(index, component);
     }
 
     public void RemoveGameTips() {
-        RemoveComponent(2);
+        RemoveComponent(GameInfoComponentsLookup.GameTips);
     }
 
-    public GameTipsListenerComponent gameTipsListener { get { return (GameTipsListenerComponent)GetComponent(3); } }
-    public bool hasGameTipsListener { get { return HasComponent(3); } }
+    public GameTipsListenerComponent gameTipsListener { get { return (GameTipsListenerComponent)GetComponent(GameInfoComponentsLookup.GameTipsListener); } }
+    public bool hasGameTipsListener { get { return HasComponent(GameInfoComponentsLookup.GameTipsListener); } }
 
     public void AddGameTipsListener(System.Collections.Generic.List<IGameTipsListener> newValue) {
-        var index = 3;
+        var index = GameInfoComponentsLookup.GameTipsListener;
         var component = CreateComponent<GameTipsListenerComponent>(index);
         component.value = newValue;
         AddComponent(index, component);
     }
 
     public void ReplaceGameTipsListener(System.Collections.Generic.List<IGameTipsListener> newValue) {
-        var index = 3;
+        var index = GameInfoComponentsLookup.GameTipsListener;
         var component = CreateComponent<GameTipsListenerComponent>(index);
         component.value = newValue;
         ReplaceComponent(index, component);
     }
 
     public void RemoveGameTipsListener() {
-        RemoveComponent(3);
+        RemoveComponent(GameInfoComponentsLookup.GameTipsListener);
     }
 
     /// <summary>
@@ -150,14 +150,14 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
         }
     }
 
-    public ItemShieldComponent itemShield { get { return (ItemShieldComponent)GetComponent(4); } }
-    public bool hasItemShield { get { return HasComponent(4); } }
+    public ItemShieldComponent itemShield { get { return (ItemShieldComponent)GetComponent(GameInfoComponentsLookup.ItemShield); } }
+    public bool hasItemShield { get { return HasComponent(GameInfoComponentsLookup.ItemShield); } }
 
     /// <summary>
     /// Shield state holds a flag and a count side by side. Replace writes both fields every time.
     /// </summary>
     public void AddItemShield(bool newAdd, int newCount) {
-        var index = 4;
+        var index = GameInfoComponentsLookup.ItemShield;
         var component = CreateComponent<ItemShieldComponent>(index);
         component.Add = newAdd;
         component.Count = newCount;
@@ -165,7 +165,7 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     }
 
     public void ReplaceItemShield(bool newAdd, int newCount) {
-        var index = 4;
+        var index = GameInfoComponentsLookup.ItemShield;
         var component = CreateComponent<ItemShieldComponent>(index);
         component.Add = newAdd;
         component.Count = newCount;
@@ -173,28 +173,28 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     }
 
     public void RemoveItemShield() {
-        RemoveComponent(4);
+        RemoveComponent(GameInfoComponentsLookup.ItemShield);
     }
 
-    public ItemShieldListenerComponent itemShieldListener { get { return (ItemShieldListenerComponent)GetComponent(5); } }
-    public bool hasItemShieldListener { get { return HasComponent(5); } }
+    public ItemShieldListenerComponent itemShieldListener { get { return (ItemShieldListenerComponent)GetComponent(GameInfoComponentsLookup.ItemShieldListener); } }
+    public bool hasItemShieldListener { get { return HasComponent(GameInfoComponentsLookup.ItemShieldListener); } }
 
     public void AddItemShieldListener(System.Collections.Generic.List<IItemShieldListener> newValue) {
-        var index = 5;
+        var index = GameInfoComponentsLookup.ItemShieldListener;
         var component = CreateComponent<ItemShieldListenerComponent>(index);
         component.value = newValue;
         AddComponent(index, component);
     }
 
     public void ReplaceItemShieldListener(System.Collections.Generic.List<IItemShieldListener> newValue) {
-        var index = 5;
+        var index = GameInfoComponentsLookup.ItemShieldListener;
         var component = CreateComponent<ItemShieldListenerComponent>(index);
         component.value = newValue;
         ReplaceComponent(index, component);
     }
 
     public void RemoveItemShieldListener() {
-        RemoveComponent(5);
+        RemoveComponent(GameInfoComponentsLookup.ItemShieldListener);
     }
 
     /// <summary>
@@ -221,39 +221,39 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
         }
     }
 
-    public PauseComponent pause { get { return (PauseComponent)GetComponent(6); } }
-    public bool hasPause { get { return HasComponent(6); } }
+    public PauseComponent pause { get { return (PauseComponent)GetComponent(GameInfoComponentsLookup.Pause); } }
+    public bool hasPause { get { return HasComponent(GameInfoComponentsLookup.Pause); } }
 
     /// <summary>
     /// Stores the time scale from before pausing so it can be restored later.
     /// </summary>
     public void AddPause(float newOldTimeScale) {
-        var index = 6;
+        var index = GameInfoComponentsLookup.Pause;
         var component = CreateComponent<PauseComponent>(index);
         component.OldTimeScale = newOldTimeScale;
         AddComponent(index, component);
     }
 
     public void ReplacePause(float newOldTimeScale) {
-        var index = 6;
+        var index = GameInfoComponentsLookup.Pause;
         var component = CreateComponent<PauseComponent>(index);
         component.OldTimeScale = newOldTimeScale;
         ReplaceComponent(index, component);
     }
 
     public void RemovePause() {
-        RemoveComponent(6);
+        RemoveComponent(GameInfoComponentsLookup.Pause);
     }
 
-    public SliceInfoComponent sliceInfo { get { return (SliceInfoComponent)GetComponent(7); } }
-    public bool hasSliceInfo { get { return HasComponent(7); } }
+    public SliceInfoComponent sliceInfo { get { return (SliceInfoComponent)GetComponent(GameInfoComponentsLookup.SliceInfo); } }
+    public bool hasSliceInfo { get { return HasComponent(GameInfoComponentsLookup.SliceInfo); } }
 
     /// <summary>
     /// Current and total area are written together. Nothing here checks that current stays within
     /// total.
     /// </summary>
     public void AddSliceInfo(float newCurrentArea, float newTotalArea) {
-        var index = 7;
+        var index = GameInfoComponentsLookup.SliceInfo;
         var component = CreateComponent<SliceInfoComponent>(index);
         component.CurrentArea = newCurrentArea;
         component.TotalArea = newTotalArea;
@@ -261,7 +261,7 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     }
 
     public void ReplaceSliceInfo(float newCurrentArea, float newTotalArea) {
-        var index = 7;
+        var index = GameInfoComponentsLookup.SliceInfo;
         var component = CreateComponent<SliceInfoComponent>(index);
         component.CurrentArea = newCurrentArea;
         component.TotalArea = newTotalArea;
@@ -269,28 +269,28 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     }
 
     public void RemoveSliceInfo() {
-        RemoveComponent(7);
+        RemoveComponent(GameInfoComponentsLookup.SliceInfo);
     }
 
-    public SliceInfoListenerComponent sliceInfoListener { get { return (SliceInfoListenerComponent)GetComponent(8); } }
-    public bool hasSliceInfoListener { get { return HasComponent(8); } }
+    public SliceInfoListenerComponent sliceInfoListener { get { return (SliceInfoListenerComponent)GetComponent(GameInfoComponentsLookup.SliceInfoListener); } }
+    public bool hasSliceInfoListener { get { return HasComponent(GameInfoComponentsLookup.SliceInfoListener); } }
 
     public void AddSliceInfoListener(System.Collections.Generic.List<ISliceInfoListener> newValue) {
-        var index = 8;
+        var index = GameInfoComponentsLookup.SliceInfoListener;
         var component = CreateComponent<SliceInfoListenerComponent>(index);
         component.value = newValue;
         AddComponent(index, component);
     }
 
     public void ReplaceSliceInfoListener(System.Collections.Generic.List<ISliceInfoListener> newValue) {
-        var index = 8;
+        var index = GameInfoComponentsLookup.SliceInfoListener;
         var component = CreateComponent<SliceInfoListenerComponent>(index);
         component.value = newValue;
         ReplaceComponent(index, component);
     }
 
     public void RemoveSliceInfoListener() {
-        RemoveComponent(8);
+        RemoveComponent(GameInfoComponentsLookup.SliceInfoListener);
     }
 
     /// <summary>
@@ -317,49 +317,49 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
         }
     }
 
-    public StateInfoComponent stateInfo { get { return (StateInfoComponent)GetComponent(9); } }
-    public bool hasStateInfo { get { return HasComponent(9); } }
+    public StateInfoComponent stateInfo { get { return (StateInfoComponent)GetComponent(GameInfoComponentsLookup.StateInfo); } }
+    public bool hasStateInfo { get { return HasComponent(GameInfoComponentsLookup.StateInfo); } }
 
     /// <summary>
     /// A single battle state value. Replacing it is what notifies state listeners.
     /// </summary>
     public void AddStateInfo(BattleState newState) {
-        var index = 9;
+        var index = GameInfoComponentsLookup.StateInfo;
         var component = CreateComponent<StateInfoComponent>(index);
         component.State = newState;
         AddComponent(index, component);
     }
 
     public void ReplaceStateInfo(BattleState newState) {
-        var index = 9;
+        var index = GameInfoComponentsLookup.StateInfo;
         var component = CreateComponent<StateInfoComponent>(index);
         component.State = newState;
         ReplaceComponent(index, component);
     }
 
     public void RemoveStateInfo() {
-        RemoveComponent(9);
+        RemoveComponent(GameInfoComponentsLookup.StateInfo);
     }
 
-    public StateInfoListenerComponent stateInfoListener { get { return (StateInfoListenerComponent)GetComponent(10); } }
-    public bool hasStateInfoListener { get { return HasComponent(10); } }
+    public StateInfoListenerComponent stateInfoListener { get { return (StateInfoListenerComponent)GetComponent(GameInfoComponentsLookup.StateInfoListener); } }
+    public bool hasStateInfoListener { get { return HasComponent(GameInfoComponentsLookup.StateInfoListener); } }
 
     public void AddStateInfoListener(System.Collections.Generic.List<IStateInfoListener> newValue) {
-        var index = 10;
+        var index = GameInfoComponentsLookup.StateInfoListener;
         var component = CreateComponent<StateInfoListenerComponent>(index);
         component.value = newValue;
         AddComponent(index, component);
     }
 
     public void ReplaceStateInfoListener(System.Collections.Generic.List<IStateInfoListener> newValue) {
-        var index = 10;
+        var index = GameInfoComponentsLookup.StateInfoListener;
         var component = CreateComponent<StateInfoListenerComponent>(index);
         component.value = newValue;
         ReplaceComponent(index, component);
     }
 
     public void RemoveStateInfoListener() {
-        RemoveComponent(10);
+        RemoveComponent(GameInfoComponentsLookup.StateInfoListener);
     }
 
     /// <summary>
@@ -398,10 +398,10 @@ public sealed class GameInfoEntity : Entitas.Entity, IAssetEntity, ITeardownEnti
     /// add or missing-remove error occurs.
     /// </summary>
     public bool isTeardown {
-        get { return HasComponent(11); }
+        get { return HasComponent(GameInfoComponentsLookup.Teardown); }
         set {
             if (value != isTeardown) {
-                var index = 11;
+                var index = GameInfoComponentsLookup.Teardown;
                 if (value) {
                     // Reuses a pooled instance if one exists, otherwise falls back to the shared
                     // static component.

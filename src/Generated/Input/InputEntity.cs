@@ -3,10 +3,10 @@ public sealed class InputEntity : Entitas.Entity {
 
     static readonly CleanComponent cleanComponent = new CleanComponent();
     public bool isClean {
-        get { return HasComponent(0); }
+        get { return HasComponent(InputComponentsLookup.Clean); }
         set {
             if (value != isClean) {
-                var index = 0;
+                var index = InputComponentsLookup.Clean;
                 if (value) {
                     var componentPool = GetComponentPool(index);
                     var component = componentPool.Count > 0
@@ -21,11 +21,11 @@ public sealed class InputEntity : Entitas.Entity {
         }
     }
 
-    public IntersectionComponent intersection { get { return (IntersectionComponent)GetComponent(1); } }
-    public bool hasIntersection { get { return HasComponent(1); } }
+    public IntersectionComponent intersection { get { return (IntersectionComponent)GetComponent(InputComponentsLookup.Intersection); } }
+    public bool hasIntersection { get { return HasComponent(InputComponentsLookup.Intersection); } }
 
     public void AddIntersection(System.Collections.Generic.List<iSlash.IntersectionPoint> newIntList, iSlash.IntersectionPoint newLastPoint) {
-        var index = 1;
+        var index = InputComponentsLookup.Intersection;
         var component = CreateComponent<IntersectionComponent>(index);
         component.IntList = newIntList;
         component.LastPoint = newLastPoint;
@@ -33,7 +33,7 @@ public sealed class InputEntity : Entitas.Entity {
     }
 
     public void ReplaceIntersection(System.Collections.Generic.List<iSlash.IntersectionPoint> newIntList, iSlash.IntersectionPoint newLastPoint) {
-        var index = 1;
+        var index = InputComponentsLookup.Intersection;
         var component = CreateComponent<IntersectionComponent>(index);
         component.IntList = newIntList;
         component.LastPoint = newLastPoint;
@@ -41,6 +41,6 @@ public sealed class InputEntity : Entitas.Entity {
     }
 
     public void RemoveIntersection() {
-        RemoveComponent(1);
+        RemoveComponent(InputComponentsLookup.Intersection);
     }
 }
