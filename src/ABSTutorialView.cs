@@ -29,8 +29,7 @@ public abstract class ABSTutorialView : AbstractView, ITutorialNotifyListener
         // must exist at that point.
         _Camera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
 
-        GameEntity mEntity = (GameEntity)entity;
-        _entity = mEntity;
+        _entity = (GameEntity)entity;
         _entity.AddTutorialNotifyListener(this);
         // The message stays hidden until a subclass calls SetText.
         TextMessage.gameObject.SetActive(false);
@@ -56,9 +55,7 @@ public abstract class ABSTutorialView : AbstractView, ITutorialNotifyListener
     {
         TextMessage.gameObject.SetActive(true);
         // The text argument is a localization key and is translated before display.
-        string str = Services.Singleton.GameService.GetLanguage(text); 
-
-        TextMessage.text = str;
+        TextMessage.text = Services.Singleton.GameService.GetLanguage(text);
         TextMessage.alignment = isRight ? TextAlignment.Right : TextAlignment.Left;
         TextMessage.anchor = isRight ? TextAnchor.MiddleRight : TextAnchor.MiddleLeft;
         // The X value comes from the left or right camera edge at the top of the screen, then

@@ -33,8 +33,7 @@ public class AnimationLine
         _whiteLine = new GameObject("whitLine");
         var whiteRender = _whiteLine.AddComponent<LineRenderer>();
         whiteRender.useWorldSpace = false;
-        float tw = whiteWitdh;
-        whiteRender.endWidth = whiteRender.startWidth = tw;
+        whiteRender.endWidth = whiteRender.startWidth = whiteWitdh;
         whiteRender.material = WhiteMaterial;
         whiteRender.receiveShadows = false;
         whiteRender.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
@@ -51,8 +50,7 @@ public class AnimationLine
             redRender.material = RedMaterial;
             redRender.useWorldSpace = false;
             redRender.receiveShadows = false;
-            float tr = redWith;
-            redRender.endWidth = redRender.startWidth = tr;
+            redRender.endWidth = redRender.startWidth = redWith;
             redRender.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
             redRender.loop = isLoop;
             _redLine.transform.parent = parent.transform;
@@ -83,10 +81,8 @@ public class AnimationLine
         Show(vectorlines);
     }
 
-    private bool IsReflexAngle(Vector3 v1, Vector3 v2, Vector3 v3)
+    private bool IsAcuteAngle(Vector3 v1, Vector3 v2, Vector3 v3)
     {
-        // Despite the name, this returns true for an angle under 90 degrees at v2, which is an
-        // acute corner.
         var angle = Vector3.Angle(v3 - v2, v1 - v2);
         return angle < 90;
     }

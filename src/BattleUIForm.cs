@@ -129,10 +129,8 @@ public class BattleUIForm : Game.GameFramework.Extensions.UI.UGuiFormLogic
         // Star thresholds as fractions of the third star's score; StarPoint needs at least three
         // entries and a nonzero third one.
         var star01Percent = (float) level.StarPoint[0] / level.StarPoint[2];
-        var star01Width = Math.Max(starImageMaxWidth * star01Percent, 10f);
         star01_FK.gameObject.SetActive(false);
         var star02Percent = (float) level.StarPoint[1] / level.StarPoint[2];
-        var star02Width = Math.Max(starImageMaxWidth * star02Percent, 10f);
         star02_FK.gameObject.SetActive(false);
         star03_FK.gameObject.SetActive(false);
         starPercents = new[] {star01Percent, star02Percent};
@@ -475,9 +473,9 @@ public class BattleUIForm : Game.GameFramework.Extensions.UI.UGuiFormLogic
 
     private void OnBattleItemInvalid(object sender, GameEventArgs e)
     {
-        var readyItem = (BattleItemInvalidEvent) e;
-        var count = readyItem.Count;
-        var itemId = readyItem.ItemID;
+        var invalidItem = (BattleItemInvalidEvent) e;
+        var count = invalidItem.Count;
+        var itemId = invalidItem.ItemID;
 
         var item = GameEntry.DataTable.GetDataTable<DRItems>().GetDataRow(itemId);
         // Recorded whether or not an expiry animation plays; with one, the permanent item count is

@@ -165,9 +165,9 @@ public class CheckIntersectionSystem : IInitializeSystem, IExecuteSystem
         {
             // The midpoint of the chord must lie inside the shape, otherwise the two crossings do
             // not bound a cut through it.
-            Vector2 isInside = new Vector2((intpoints[i].x + intpoints[i + 1].x) / 2, (intpoints[i].y + intpoints[i + 1].y) / 2);
+            Vector2 midPoint = new Vector2((intpoints[i].x + intpoints[i + 1].x) / 2, (intpoints[i].y + intpoints[i + 1].y) / 2);
 
-            if (!SlashMath.PointInPolygon(isInside, _main.shapeInfo.shapes))
+            if (!SlashMath.PointInPolygon(midPoint, _main.shapeInfo.shapes))
                 return;
 
             ShapePoint[] removePolygon, restPolygon;

@@ -68,19 +68,19 @@ public class CheckSlashInfoSystem : IInitializeSystem, IExecuteSystem
                     return;
                 }
 
-                bool temp = true;
+                bool isSlashValid = true;
                 // A swipe older than one second is cancelled.
                 if (timeService.RealtimeSinceStartup() - slashInfoComponent.FirstIntersectionTime >= 1.0f)
-                    temp = false;
+                    isSlashValid = false;
                 else if (isStartPointInMainShape && CheckStarsCollides())
-                    temp = false;
+                    isSlashValid = false;
                 else if (CheckObstacleCollides())
-                    temp = false;
+                    isSlashValid = false;
                 else if (CheckElectricCollides())
-                    temp = false;
+                    isSlashValid = false;
                 
 
-                if (!temp)
+                if (!isSlashValid)
                     Clear();
                 break;
             case TouchState.TouchNone:

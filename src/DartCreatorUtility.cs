@@ -25,7 +25,6 @@ public static class DartCreatorUtility
             entity.AddPosition(dardData.DartPosition); //设置位置
         }
 
-        IRandomService s = Services.Singleton.RandomService;
         float angle = 0; //设置速度和方向
         // An angle of 0 or less counts as unset and is replaced with a random angle from 0 to 360
         // degrees.

@@ -30,8 +30,7 @@ public class DartView : MonoBehaviour, IView,IGamePositionListener,IGameDestroye
         
         gameEntity.AddCutInfoListener(this);
 
-        Vector2 aPosition = gameEntity.position.Position;
-        transform.position = aPosition;
+        transform.position = gameEntity.position.Position;
 
         // Slicer2D and a collider are added at runtime; SliceCompView returns early without the
         // slicer.
@@ -149,7 +148,7 @@ public class DartView : MonoBehaviour, IView,IGamePositionListener,IGameDestroye
         {
             GameObject aPrefab = GameBattleResource.BattleResource.GetAsset("P_DartSplitEffect") as GameObject;
 
-            GameObject newGameObj = GameObject.Instantiate (aPrefab) as GameObject;
+            GameObject newGameObj = GameObject.Instantiate (aPrefab);
             newGameObj.transform.SetParent (gameObject.transform.parent);
             // The effect gets the blade's world x and y as local coordinates under the same
             // parent.

@@ -6,8 +6,8 @@ public class EffectCoinView : EffectView {
     public override void Link(Entitas.IEntity entity, Entitas.IContext context)
     {
         base.Link (entity,context);
-        RenderEntity gameEntity = (RenderEntity)entity;
+        RenderEntity renderEntity = (RenderEntity)entity;
         // Shows the coin amount with a leading plus, e.g. 5 becomes "+5".
-        CoinTextMesh.text = string.Format ("+{0}",gameEntity.itemCoin.number);
+        CoinTextMesh.text = string.Format ("+{0}",renderEntity.itemCoin.number);
     }
 }

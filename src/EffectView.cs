@@ -7,16 +7,16 @@ public class EffectView : MonoBehaviour,IView,IRenderTeardownListener,IRenderDes
     public virtual void Link(Entitas.IEntity entity, Entitas.IContext context)
     {
         gameObject.Link(entity, context);
-        RenderEntity gameEntity = (RenderEntity)entity;
-        gameEntity.AddRenderTeardownListener(this);
-        gameEntity.AddRenderDestroyedListener(this);
+        RenderEntity renderEntity = (RenderEntity)entity;
+        renderEntity.AddRenderTeardownListener(this);
+        renderEntity.AddRenderDestroyedListener(this);
 
-        Vector2 position = gameEntity.position.Position;
+        Vector2 position = renderEntity.position.Position;
         transform.position = new Vector3(position.x, position.y, ZCollection.EffectZ);
-        if (gameEntity.hasHeading)
+        if (renderEntity.hasHeading)
         {
             // Adds 90 degrees to the heading to turn the effect's art to face along it.
-            transform.localRotation = Quaternion.Euler(0, 0, gameEntity.heading.Value + 90);
+            transform.localRotation = Quaternion.Euler(0, 0, renderEntity.heading.Value + 90);
         }
     }
 

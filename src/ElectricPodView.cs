@@ -17,8 +17,7 @@ public class ElectricPodView : MonoBehaviour, IView,IGamePositionListener, IGame
         gameEntity.AddGameDestroyedListener(this);
         gameEntity.AddGameTeardownListener(this);
         
-        Vector2 aPosition = gameEntity.position.Position;
-        transform.position = aPosition;
+        transform.position = gameEntity.position.Position;
      
     }
 

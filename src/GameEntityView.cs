@@ -110,7 +110,7 @@ IGameTeardownListener {
         // Only the position offset is used below; the force and torque results are not applied
         // here.
         RemovedShapeForce(point1, point2, slicePower, shapePoints2, out force, out torque, out positionOffset);
-        GameObject removeGameObject = CreateRemoveShape(shapePoints2, positionOffset);
+        CreateRemoveShape(shapePoints2, positionOffset);
         Services.Singleton.SoundService.PlaySound("Effect_Battle_SliceSucess");
     }
 
@@ -134,8 +134,8 @@ IGameTeardownListener {
 
     GameObject CreateRemoveShape(ShapePoint[] createPoints, Vector3 offset)
     {
-      GameObject bpfab_removeshap  = (GameObject)GameBattleResource.BattleResource.GetAsset("P_RemoveShape");
-        GameObject Shape_Removed = GameObject.Instantiate(bpfab_removeshap);
+      GameObject removeShapePrefab  = (GameObject)GameBattleResource.BattleResource.GetAsset("P_RemoveShape");
+        GameObject Shape_Removed = GameObject.Instantiate(removeShapePrefab);
         Shape_Removed.name = "Shape_Removed_";
         RemoveEntityView removeEntityView = Shape_Removed.GetComponent<RemoveEntityView>();
         // The removed piece reuses this shape's materials and mesh settings so it looks the same

@@ -128,11 +128,11 @@ public class LevelPhaseItem : MonoBehaviour {
     }
     
 
-    private void SetPhaseStar(int num1, int num2) {
+    private void SetPhaseStar(int star, int maxStar) {
         string format = "{0}/{1}";
-        starText.text = string.Format(format, num1, num2);
+        starText.text = string.Format(format, star, maxStar);
         // If the chapter maximum is 0, this division gives NaN or infinity.
-        mStarSlider.value = num1 * 1.0f / num2;
+        mStarSlider.value = star * 1.0f / maxStar;
     }
 
     private void OnRewardBtnClick() {

@@ -36,8 +36,8 @@ public class LevelRewardMoney : MonoBehaviour {
         if (isFlag) {
             isFlag = false;
 
-            ParticleSystem.EmissionModule main = par.emission;
-            main.enabled = false;
+            ParticleSystem.EmissionModule emission = par.emission;
+            emission.enabled = false;
             if (par && par.isPlaying) {
                 arrCount = par.GetParticles(arrPar);
                 for (int i = 0; i < arrCount; i++) {

@@ -124,12 +124,11 @@ public class LineCompView {
         GameObject aPrefab = GameBattleResource.BattleResource.GetAsset("P_SlashRay") as GameObject ;
 
         
-        GameObject slashRayObject = GameObject.Instantiate (aPrefab) as GameObject;
+        GameObject slashRayObject = GameObject.Instantiate (aPrefab);
         slashRayObject.name = "Slash-Ray ";
         slashRayObject.transform.parent = _lineParent;
 
-        FlashLine aLine = slashRayObject.GetComponent<FlashLine> () as FlashLine;
-        return aLine;
+        return slashRayObject.GetComponent<FlashLine> ();
     }
     
     /// <summary>
@@ -156,11 +155,10 @@ public class LineCompView {
     {
         GameObject aPrefab = GameBattleResource.BattleResource.GetAsset("P_SlashRay_Fire") as GameObject;
         
-        GameObject slashRayObject = GameObject.Instantiate (aPrefab) as GameObject;
+        GameObject slashRayObject = GameObject.Instantiate (aPrefab);
         slashRayObject.name = "Slash-Ray_Power ";
         slashRayObject.transform.parent = _lineParent;
         
-        FlashLine aLine = slashRayObject.GetComponent<FlashLine> () as FlashLine;
-        return aLine;
+        return slashRayObject.GetComponent<FlashLine> ();
     }
 }
