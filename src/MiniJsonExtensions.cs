@@ -8,14 +8,12 @@ public static class MiniJsonExtensions
 {
 	public static string toJson(this Hashtable obj)
 	{
-		string json = MiniJSON.jsonEncode(obj);
-		return json;
+		return MiniJSON.jsonEncode(obj);
 	}
 
 	public static string toJson(this Dictionary<string, string> obj)
 	{
-		string json = MiniJSON.jsonEncode(obj);
-		return json;
+		return MiniJSON.jsonEncode(obj);
 	}
 
 	/// <summary>

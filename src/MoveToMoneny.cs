@@ -112,11 +112,11 @@ public class MoveToMoneny : MonoBehaviour
     }
 
     //传入父类实例去初始化
-    internal void Init(RemoveEntityView gameObject)
+    internal void Init(RemoveEntityView parentView)
     {
         // The parent piece is hidden at once; from here on only the particles stand for it.
-        gameObject.gameObject.SetActive(false);
-        parent = gameObject;
+        parentView.gameObject.SetActive(false);
+        parent = parentView;
         par = GetComponentInChildren<ParticleSystem>();
         //计算碎片的面积
         float tempArea = iSlash.SlashMath.PolyArea(parent.ShapeComponent.OriginPoints);

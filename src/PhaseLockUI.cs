@@ -31,8 +31,7 @@ public class PhaseLockUI : MonoBehaviour
     public void InitUI(int phaseId)
     {
         phase = phaseId;
-        var da = GameEntry.DataTable.GetDataTable<DRPhaseUnlock>();
-        var phaseUnlockData = da.GetDataRow(phaseId);
+        var phaseUnlockData = GameEntry.DataTable.GetDataTable<DRPhaseUnlock>().GetDataRow(phaseId);
         // Stars still missing to unlock this phase; it goes negative once the player has more
         // stars than needed.
         var stars = phaseUnlockData.Stars - Logic.Level.GetAllLevelStars();

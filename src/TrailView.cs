@@ -37,8 +37,7 @@ public class TrailView : MonoBehaviour, IView, IRenderPositionListener,
         renderEntity.AddRenderPositionListener(this);
         renderEntity.AddRenderDestroyedListener(this);
         renderEntity.AddRenderTeardownListener(this);
-        Vector2 mPos = renderEntity.position.Position;
-        transform.position = mPos;
+        transform.position = renderEntity.position.Position;
         _mSmooth.Emit = true;
         // This subscription must be matched by the Unsubscribe in Destroyed, or the handler
         // outlives the destroyed object.

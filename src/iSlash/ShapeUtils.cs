@@ -174,22 +174,22 @@ namespace iSlash
 		/// </summary>
 		public static bool DoesAllowCut(GameEntity main, Vector3 cutPointOne, Vector3 cutPointTwo, bool usingFirstShape, bool firstShapeIsToTheRightOfCut)
 		{
-			var gameObject = (GameEntityView)main.gameDestroyedListener.value[0];
-            if(gameObject == null)
+			var view = (GameEntityView)main.gameDestroyedListener.value[0];
+            if(view == null)
             {
                 return true;
             }
-			return gameObject.ShapeComponent.MeshCreator.DoesAllowCut(cutPointOne, cutPointTwo, usingFirstShape, firstShapeIsToTheRightOfCut);
+			return view.ShapeComponent.MeshCreator.DoesAllowCut(cutPointOne, cutPointTwo, usingFirstShape, firstShapeIsToTheRightOfCut);
 		}
 
 		public static bool DoesObstacleAllowCut(GameEntity obstacle, Vector3 cutPointOne, Vector3 cutPointTwo, bool usingFirstShape, bool firstShapeIsToTheRightOfCut)
 		{
-			var gameObject = obstacle.gameDestroyedListener.value[0] as ObstacleEntityView;
-            if(gameObject == null || gameObject.ShapeComponent == null)
+			var view = obstacle.gameDestroyedListener.value[0] as ObstacleEntityView;
+            if(view == null || view.ShapeComponent == null)
             {
                 return true;
             }
-			return gameObject.ShapeComponent.MeshCreator.DoesAllowCut(cutPointOne, cutPointTwo, usingFirstShape, firstShapeIsToTheRightOfCut);
+			return view.ShapeComponent.MeshCreator.DoesAllowCut(cutPointOne, cutPointTwo, usingFirstShape, firstShapeIsToTheRightOfCut);
 		}
 
 		/// <summary>
