@@ -137,9 +137,6 @@ public enum PathType
     RotateCCW = 3
 }
 
-/// <summary>
-/// LevelItem casts 2 for a level finished with full stars and 0 for None.
-/// </summary>
 public enum LevelState
 {
     None = 0,

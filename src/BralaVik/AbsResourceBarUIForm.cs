@@ -52,7 +52,7 @@ namespace BralaVik
 		private void RefreshUI(object sender, GameFramework.Event.GameEventArgs e)
 		{
 			var arg = (ResourceBarRefreshEventArgs)e;
-			var resourceBarParam = arg.userData as ResourceBarParam;
+			var resourceBarParam = arg.userData;
 			// A non-replacing refresh keeps the title and back action from when the bar opened.
 			if (resourceBarParam.IsReplace)
 			{

@@ -176,8 +176,7 @@ namespace BralaVik
             IsNewRecord();
             if (isSuccess)
                 Logic.Level.SaveLevel();
-            Logic.Statistics st = Logic.Statistics.instance;
-            st.LogEvent();
+            Logic.Statistics.instance.LogEvent();
             GameEntry.Event.Subscribe(AdEventArgs.EventId, OnADEvent);
         }
 

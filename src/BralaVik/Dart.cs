@@ -14,8 +14,7 @@ namespace BralaVik
             /// </summary>
             public static DRDarts GetDart(int id)
             {
-                var dr = GameEntry.DataTable.GetDataTable<DRDarts>().GetDataRow(id);
-                return dr;
+                return GameEntry.DataTable.GetDataTable<DRDarts>().GetDataRow(id);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace BralaVik
 
         private static T Get<T>(ref T component) where T : GameFrameworkComponent
         {
-            if ((Object)component == null)
+            if (component == null)
             {
                 component = UnityGameFramework.Runtime.GameEntry.GetComponent<T>();
             }

@@ -79,9 +79,9 @@ namespace BralaVik {
                 if (data == null) {
                     state = LevelState.Battle;
                 } else {
-                    // More than two stars gives state value 2, otherwise 0 (None), which the atlas
+                    // More than two stars gives FullStar, otherwise None, which the atlas
                     // callback draws at 30% alpha.
-                    state = (LevelState)(data.maxStars > 2 ? 2 : 0);
+                    state = data.maxStars > 2 ? LevelState.FullStar : LevelState.None;
                 }
             }
             // The sprite is set in the callback, so a quickly reused item may show the previous

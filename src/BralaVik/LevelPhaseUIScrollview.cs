@@ -17,7 +17,7 @@ namespace BralaVik {
         private Dictionary<int, int> QueryItemShowIndex = new Dictionary<int, int>();
 
         private LoopListView2 loopListView;
-        private int phaseCount;
+        private int treeDataCount;
         private int phaseIdIndex;
         private int rowCount;
         private LevelTreeData[] mLevelTreeDatas = null;
@@ -116,11 +116,11 @@ namespace BralaVik {
             // Only scrolls when at least two rows come before the target chapter.
             if (moveIndex > 1) {
                 DOTween.defaultEaseType = mEaseType;
-                float mRectTransform = loopListView.ScrollRect.GetComponent<RectTransform>().rect.height;
+                float viewHeight = loopListView.ScrollRect.GetComponent<RectTransform>().rect.height;
                 // Clamps so the view does not pass the content end; e.g. position 2000, view 800,
                 // content 2500 gives 1700.
-                if (endMovePosition + mRectTransform > maxScrollContentHeight) {
-                    endMovePosition = maxScrollContentHeight - mRectTransform;
+                if (endMovePosition + viewHeight > maxScrollContentHeight) {
+                    endMovePosition = maxScrollContentHeight - viewHeight;
                 }
 
                 GameFramework.Log.Info("endMovePosition:{0}", endMovePosition);
@@ -219,9 +219,9 @@ namespace BralaVik {
                 needAddRow += row;
             }
 
-            this.phaseCount = phaseCount + needAddRow;
+            this.treeDataCount = phaseCount + needAddRow;
 
-            mLevelTreeDatas = new LevelTreeData[this.phaseCount];
+            mLevelTreeDatas = new LevelTreeData[this.treeDataCount];
             int index = 0;
 
             // Layout is each header followed by its level rows, and RowIndex equals the array

@@ -128,12 +128,12 @@ namespace BralaVik
                 GameBattleResource.BattleResource.AddCurrentLevelPreloadAsset(Utility.Asset.GetBattlePrefabAsset(dart.Image));
             }
 
-            // All dart types above 5 are queued for every level, whether this level uses them or
-            // not.
+            // All dart types above Path are queued for every level, whether this level uses them
+            // or not.
             var darts = GameEntry.DataTable.GetDataTable<DRDarts>().GetAllDataRows();
             for (int i = 0; i < darts.Length; i++)
             {
-                if (darts[i].Type <= 5)
+                if (darts[i].Type <= (int)DartType.Path)
                 {
                     continue;
                 }

@@ -67,8 +67,7 @@ namespace BralaVik
 
                 for (int i = 0; i < drs.Length; i++)
                 {
-                    var dr = drs[i];
-                    rollingShops.Add(dr);
+                    rollingShops.Add(drs[i]);
                 }
             }
         }

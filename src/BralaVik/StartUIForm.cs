@@ -60,17 +60,17 @@ namespace BralaVik
         public void OnBattleButtonClick()
         {
             // Targets the level after the highest recorded id.
-            int ifOpenNewLevel = Logic.Level.GetMaxId() + 1;
+            int nextLevelId = Logic.Level.GetMaxId() + 1;
 
             // Editor resource mode skips the unlock check.
-            if (GameEntry.Base.EditorResourceMode || Logic.Level.IsUnlockLevel(ifOpenNewLevel))
+            if (GameEntry.Base.EditorResourceMode || Logic.Level.IsUnlockLevel(nextLevelId))
             {
-                DRLevels dataRow = GameEntry.DataTable.GetDataTable<DRLevels>().GetDataRow(ifOpenNewLevel);
+                DRLevels dataRow = GameEntry.DataTable.GetDataTable<DRLevels>().GetDataRow(nextLevelId);
                 // With no row for the next id, e.g. past the last level, the last recorded level
                 // is replayed instead.
                 if (dataRow == null)
                 {
-                    dataRow = GameEntry.DataTable.GetDataTable<DRLevels>().GetDataRow(ifOpenNewLevel - 1); 
+                    dataRow = GameEntry.DataTable.GetDataTable<DRLevels>().GetDataRow(nextLevelId - 1); 
                 }
 
                 GameEntry.Sdk.SendEvent("level_enter", "level", dataRow.Id.ToString(), "isPass", Logic.Level.GetLevelDataStar(dataRow.Id), "isEnter", "play");
