@@ -1,4 +1,4 @@
-// One test a job (DESIGN.md's list), each started and driven as stubs/Player does it.
+// Play-through tests, each started and driven as stubs/Player does it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,7 @@ using UnityGameFramework.Runtime;
 using Xunit;
 
 [Collection("Game")]
-public class JobTests
+public class PlayThroughTests
 {
     private static Launcher Launch(string folder = null)
     {
@@ -26,7 +26,7 @@ public class JobTests
 
     private static string NewFolder()
     {
-        return Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N"));
+        return Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
     }
 
     /// <summary>A save folder where level 1's tutorial is already done.</summary>
